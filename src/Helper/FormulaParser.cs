@@ -81,7 +81,7 @@ namespace PrileVex.AM.Rule.Helper {
                         // A label takes the capital and the next character. Trim drops a following
                         // space, so "A " becomes "A".
                         elementList.Add(remainChar.Trim());
-                        i = i++;
+                        i++;
                     }
                 }
             }
