@@ -1,0 +1,8 @@
+using System;
+
+namespace PrileVex.AM.Common.EventHandlerClass
+{
+    public class CustomEventArgs : EventArgs
+    {
+    }
+}
