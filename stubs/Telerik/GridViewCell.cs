@@ -1,0 +1,7 @@
+// Stands in for Telerik's GridViewCell: a data cell.
+namespace Telerik.Windows.Controls.GridView
+{
+    public class GridViewCell : GridViewCellBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+// Stands in for Telerik's Telerik.Windows.Controls.GridView assembly: RuleView.xaml names
+// RadGridView through it, so the type is forwarded to the stand-in in Telerik.Windows.Controls.
+using System.Runtime.CompilerServices;
+using Telerik.Windows.Controls;
+
+[assembly: TypeForwardedTo(typeof(RadGridView))]
