@@ -5,34 +5,27 @@ using PrileVex.AM.Rule.Controller.Interface;
 using PrileVex.AM.ServiceProxy.Interface;
 using PrileVex.AM.ServiceProxy;
 using PrileVex.AM.Models.Rule;
+using Expression = PrileVex.AM.Models.Rule.Expression;
 using PrileVex.AM.Common.Dialog;
 using Telerik.Windows.Controls;
 using PrileVex.AM.Rule.View;
 using PrileVex.AM.Rule.View.Interface;
 using System.Windows;
 using PrileVex.AM.Rule.Helper;
-using PrileVex.AM.Common.LogService;
-using PrileVex.AM.Rule.Controller.Listener;
 using PrileVex.AM.Common.Guid;
 using PrileVex.AM.CommonModule.View;
-using PrileVex.AM.Common.UtilTools.String;
 using PrileVex.AM.Models.Misc;
 using PrileVex.Portal.Services.AppServices;
 using PrileVex.AM.Common.Dictionary;
 using PrileVex.AM.Common.Context;
 using PrileVex.AM.Models.External;
-using PrileVex.AM.Common.Message;
 using PrileVex.AM.Reference.View;
 using PrileVex.AM.Reference;
 using PrileVex.AM.Common.BusinessObjectUtil;
-using PrileVex.AM.Common.BusinessGridView;
-using MessageBox = PrileVex.AM.Common.CustomControl.MsgBoxCapable.MessageBox;
-using MsgBoxResult = PrileVex.AM.Common.CustomControl.MsgBoxCapable.MsgBoxResult;
 using PrileVex.Portal.Common.UnityModel.Control;
 using PrileVex.RIA.Base.BO.Generic;
 using PrileVex.RIA.Base.BO;
 using PrileVex.RIA.Base.Collection.Generic;
-using PrileVex.AM.Rule.View.Service;
 
 namespace PrileVex.AM.Rule.Controller
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Telerik.Windows.Controls;
 using PrileVex.AM.Common.Context;
-using PrileVex.AM.Common.Controls;
 using PrileVex.AM.Common.Dialog;
 using PrileVex.AM.Common.EventHandlerClass;
 using PrileVex.AM.Common.Guid;
@@ -31,7 +30,6 @@ using PrileVex.RIA.Base.BO;
 using PrileVex.RIA.Base.BO.Generic;
 using PrileVex.RIA.Base.Collection;
 using PrileVex.RIA.Base.Collection.Generic;
-using PrileVex.RIA.Base.Query;
 using PrileVex.RIA.Base.Util.BaseType;
 
 namespace PrileVex.AM.Rule.Controller

@@ -10,6 +10,7 @@ using PrileVex.AM.ServiceProxy;
 using PrileVex.AM.Models.CustomModels;
 using PrileVex.RIA.Base.BO.Generic;
 using PrileVex.AM.Models.Rule;
+using Expression = PrileVex.AM.Models.Rule.Expression;
 using PrileVex.AM.Models.Misc;
 
 namespace PrileVex.AM.Rule.Controller

@@ -1,10 +1,7 @@
 using System.Windows;
 using PrileVex.AM.Rule.View.Interface;
 
-using PrileVex.Portal.Common.ExceptionCatch;
-using PrileVex.Portal.Common.Validation;
 using PrileVex.Portal.Common.UnityModel.ViewModel;
-using PrileVex.Portal.Common.UnityModel.DataSource.Default;
 using PrileVex.RIA.Base;
 using PrileVex.RIA.Base.BO.Generic;
 using Telerik.Windows.Controls;

@@ -15,18 +15,15 @@ using Telerik.Windows.Controls;
 
 using PrileVex.AM.Rule.View.Interface;
 using PrileVex.AM.Models.Rule;
+using Expression = PrileVex.AM.Models.Rule.Expression;
 using Telerik.Windows.Controls.GridView;
 using PrileVex.AM.Common.Dialog;
-using PrileVex.AM.Rule.ViewModel.Interface;
 using PrileVex.AM.Common.Enum;
 using PrileVex.AM.CommonModule.View;
 using PrileVex.AM.Common.Context;
 using PrileVex.AM.Models.Common;
 using PrileVex.AM.Models.Misc;
 using PrileVex.RIA.Base.BO.Generic;
-using Telerik.Windows.Controls.Input;
-using PrileVex.AM.Rule.ViewModel;
-using PrileVex.AM.Exceptions;
 
 namespace PrileVex.AM.Rule.View
 {

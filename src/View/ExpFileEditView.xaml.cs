@@ -3,7 +3,6 @@ namespace PrileVex.AM.Rule.View
     using System;
     using System.Windows;
     using System.Windows.Controls;
-    using Microsoft.Practices.Composite.Presentation.Commands;
     using Telerik.Windows.Controls;
     using PrileVex.AM.CommonModule.Controller;
     using PrileVex.AM.CommonModule.Controller.Interface;
@@ -17,6 +16,7 @@ namespace PrileVex.AM.Rule.View
     using PrileVex.AM.Models.Misc;
     using PrileVex.AM.Models.Project;
     using PrileVex.AM.Models.Rule;
+    using Expression = PrileVex.AM.Models.Rule.Expression;
     using PrileVex.AM.Rule.Controller.Interface;
     using PrileVex.AM.Rule.View.Interface;
     using PrileVex.AM.ServiceProxy;

@@ -15,6 +15,7 @@ using PrileVex.AM.Models.Common;
 using PrileVex.AM.Models.Misc;
 using PrileVex.AM.Models.Project.Audit;
 using PrileVex.AM.Models.Rule;
+using Expression = PrileVex.AM.Models.Rule.Expression;
 using PrileVex.AM.Rule.Controller;
 using PrileVex.AM.Rule.Controller.Interface;
 using PrileVex.AM.Rule.View.Interface;

@@ -12,15 +12,11 @@ using System.Windows.Media.Animation;
 using Telerik.Windows.Controls;
 using PrileVex.AM.Common.Context;
 using PrileVex.AM.Models.Misc;
-using PrileVex.AM.Models.Acct;
 using PrileVex.AM.ServiceProxy;
 using PrileVex.AM.ServiceProxy.Helper;
 using PrileVex.AM.ServiceProxy.Interface;
-using PrileVex.AM.Models.Business;
-using System.Json;
 
 using PrileVex.AM.Rule.Controller;
-using PrileVex.Portal.Services.SchemaManager;
 using PrileVex.AM.Rule.Controller.Interface;
 using PrileVex.AM.CommonModule.Model;
 using PrileVex.AM.Models.Rule;

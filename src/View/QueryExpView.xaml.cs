@@ -11,6 +11,7 @@ using PrileVex.AM.CommonModule.View;
 using PrileVex.AM.Common;
 using PrileVex.AM.Common.Dialog;
 using PrileVex.AM.Models.Rule;
+using Expression = PrileVex.AM.Models.Rule.Expression;
 using PrileVex.AM.Rule.Controller;
 using PrileVex.AM.Rule.Controller.Interface;
 using PrileVex.AM.Rule.Helper;

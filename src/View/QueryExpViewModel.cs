@@ -15,7 +15,6 @@ using PrileVex.AM.CommonModule.Model;
 using PrileVex.RIA.Base.Collection;
 using PrileVex.AM.Models.Misc;
 using PrileVex.AM.CommonModule.Consts;
-using PrileVex.AM.Common.Controls.Loader;
 
 namespace PrileVex.AM.Rule.View
 {

@@ -13,6 +13,7 @@ using PrileVex.AM.Models;
 using PrileVex.AM.Models.CustomModels;
 using PrileVex.AM.Models.External;
 using PrileVex.AM.Models.Rule;
+using Expression = PrileVex.AM.Models.Rule.Expression;
 using PrileVex.AM.Rule.Controller.Interface;
 using PrileVex.AM.Rule.View.Interface;
 using PrileVex.AM.CommonModule.View;

@@ -6,6 +6,7 @@ using PrileVex.AM.Models.CustomModels;
 using PrileVex.AM.Models.External;
 using PrileVex.AM.Models.Project;
 using PrileVex.AM.Models.Rule;
+using Expression = PrileVex.AM.Models.Rule.Expression;
 using PrileVex.AM.Rule.View.Interface;
 using PrileVex.Portal.Common.UnityModel.ViewModel;
 using PrileVex.Portal.Services.AppServices;

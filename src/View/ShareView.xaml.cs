@@ -5,7 +5,6 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.TreeView;
 using PrileVex.AM.CommonModule.Helper;
 using PrileVex.AM.CommonModule.Model;
 using PrileVex.AM.Models.CustomModels;

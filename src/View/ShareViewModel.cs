@@ -1,9 +1,7 @@
 using Telerik.Windows.Controls;
-using PrileVex.AM.Models.Audit;
 using PrileVex.AM.Models.CustomModels;
-using PrileVex.AM.Models.Org;
 using PrileVex.AM.Rule.Controller.Interface;
-using PrileVex.Portal.Common.PortalModel.MainForm;
+using PrileVex.Portal.Common.UnityModel.ViewModel;
 using PrileVex.AM.ServiceProxy;
 using PrileVex.AM.ServiceProxy.Helper;
 using PrileVex.AM.ServiceProxy.Interface;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using PrileVex.AM.Models.CustomModels;
-using PrileVex.Portal.Common.ExceptionCatch;
 using PrileVex.Portal.Common.UnityModel.Control;
 using PrileVex.AM.Rule.View.Interface;
 using PrileVex.AM.Rule.View;

@@ -2,11 +2,11 @@ using System.Windows;
 using System.Windows.Controls;
 using PrileVex.AM.Models.Misc;
 using PrileVex.AM.Models.Rule;
+using Expression = PrileVex.AM.Models.Rule.Expression;
 using PrileVex.AM.Rule.View.Interface;
-using PrileVex.Portal.Common.ExceptionCatch;
 using PrileVex.Portal.Common.UnityModel.Control;
 using PrileVex.RIA.Base.BO.Generic;
-using PrileVex.AM.Rule.View.ExpEditorView;
+using static PrileVex.AM.Rule.View.ExpEditorView;
 
 namespace PrileVex.AM.Rule.Controller.Interface
 {

@@ -1,7 +1,5 @@
 using PrileVex.AM.Rule.View.Interface;
-using PrileVex.Portal.Common.ExceptionCatch;
 using PrileVex.Portal.Common.UnityModel.Control;
-using PrileVex.Portal.Common.Validation;
 using PrileVex.RIA.Base.BO.Generic;
 using PrileVex.AM.Models.Rule;
 using PrileVex.AM.Models.Misc;

@@ -3,12 +3,11 @@ using System.Windows;
 using System.Windows.Controls;
 using PrileVex.AM.Models.Rule;
 using PrileVex.AM.Rule.View.Interface;
-using PrileVex.Portal.Common.ExceptionCatch;
 using PrileVex.Portal.Common.UnityModel.Control;
 using PrileVex.RIA.Base.BO.Generic;
 using PrileVex.AM.Models.CustomModels;
 using PrileVex.AM.Models.External;
-using PrileVex.AM.Rule.View.RuleEditView;
+using static PrileVex.AM.Rule.View.RuleEditView;
 using PrileVex.AM.Rule.View;
 
 namespace PrileVex.AM.Rule.Controller.Interface

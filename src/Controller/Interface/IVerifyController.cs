@@ -3,10 +3,8 @@ using System.Windows.Controls;
 using PrileVex.AM.Models.Misc;
 using PrileVex.AM.Models.Rule;
 using PrileVex.AM.Rule.View.Interface;
-using PrileVex.Portal.Common.ExceptionCatch;
 using PrileVex.Portal.Common.UnityModel.Control;
 using PrileVex.RIA.Base.BO.Generic;
-using PrileVex.AM.Models.Base;
 using PrileVex.AM.Models.CustomModels;
 using PrileVex.AM.Rule.View;
 

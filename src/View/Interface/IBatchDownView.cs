@@ -1,5 +1,4 @@
 using System.Windows;
-using PrileVex.Portal.Common.ExceptionCatch;
 using PrileVex.Portal.Common.UnityModel.View;
 
 namespace PrileVex.AM.Rule.View.Interface

@@ -1,4 +1,3 @@
-using PrileVex.Portal.Common.ExceptionCatch;
 using PrileVex.Portal.Common.UnityModel.ViewModel;
 using PrileVex.RIA.Base.BO.Generic;
 using PrileVex.AM.Models.CustomModels;

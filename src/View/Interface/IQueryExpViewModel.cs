@@ -1,6 +1,5 @@
 using System;
 
-using PrileVex.Portal.Common.ExceptionCatch;
 using PrileVex.Portal.Common.UnityModel.ViewModel;
 using PrileVex.RIA.Base.BO.Generic;
 using PrileVex.AM.Models.Rule;

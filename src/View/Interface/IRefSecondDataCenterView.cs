@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using Telerik.Windows.Controls;
 
-using PrileVex.Portal.Common.ExceptionCatch;
 using PrileVex.AM.Models.CustomModels;
 using PrileVex.AM.CommonModule.Model;
 using PrileVex.AM.Rule.Controller.Interface;

@@ -1,5 +1,5 @@
 using PrileVex.Portal.Common.UnityModel.View;
-using PrileVex.AM.Rule.View.RuleEditView;
+using static PrileVex.AM.Rule.View.RuleEditView;
 namespace PrileVex.AM.Rule.View.Interface
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using PrileVex.Portal.Common.ExceptionCatch;
 using PrileVex.AM.Models.CustomModels;
 using Telerik.Windows.Controls;
 using PrileVex.AM.CommonModule.Model;

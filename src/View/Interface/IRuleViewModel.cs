@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using PrileVex.AM.Models.CustomModels;
 using PrileVex.AM.Models.External;
 using PrileVex.AM.Models.Rule;
+using Expression = PrileVex.AM.Models.Rule.Expression;
 using PrileVex.AM.Rule.Controller.Interface;
 
 using PrileVex.Portal.Common.UnityModel.ViewModel;
