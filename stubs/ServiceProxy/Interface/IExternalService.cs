@@ -1,0 +1,11 @@
+// Stands in for the application server's data-centre service contract.
+using PrileVex.AM.Models.External;
+using PrileVex.RIA.Base.BO.Generic;
+
+namespace PrileVex.AM.ServiceProxy.Interface
+{
+    public interface IExternalService
+    {
+        IBusinessDataSetObject<DataCenter> GetDataCenterList();
+    }
+}

@@ -1,0 +1,13 @@
+// Stands in for the application server's company service contract.
+using PrileVex.AM.Models.Misc;
+using PrileVex.RIA.Base.BO.Generic;
+
+namespace PrileVex.AM.ServiceProxy.Interface
+{
+    public interface IMiscService
+    {
+        int IsExistCompany(string companyId);
+
+        IBusinessDataSetObject<Company> GetCompanyListByCompanyCode();
+    }
+}
