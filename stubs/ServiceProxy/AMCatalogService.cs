@@ -9,7 +9,7 @@ using PrileVex.RIA.Base.BO.Generic;
 
 namespace PrileVex.AM.ServiceProxy
 {
-    public class AMCatalogService : IAMCatalogService
+    public partial class AMCatalogService : IAMCatalogService
     {
         /// <summary>
         /// The catalogs holding conditions of that type, each with its parents.

@@ -6,7 +6,7 @@ using PrileVex.RIA.Base.BO.Generic;
 
 namespace PrileVex.AM.ServiceProxy
 {
-    public class ExternalService : IExternalService
+    public partial class ExternalService : IExternalService
     {
         public IBusinessDataSetObject<DataCenter> GetDataCenterList()
         {

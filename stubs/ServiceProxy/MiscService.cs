@@ -8,7 +8,7 @@ using PrileVex.RIA.Base.BO.Generic;
 
 namespace PrileVex.AM.ServiceProxy
 {
-    public class MiscService : IMiscService
+    public partial class MiscService : IMiscService
     {
         /// <summary>
         /// 1 when the company exists, else 0.

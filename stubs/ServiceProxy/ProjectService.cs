@@ -3,7 +3,7 @@ using PrileVex.AM.ServiceProxy.Interface;
 
 namespace PrileVex.AM.ServiceProxy
 {
-    public class ProjectService : IProjectService
+    public partial class ProjectService : IProjectService
     {
     }
 }

@@ -11,7 +11,7 @@ using PrileVex.RIA.Base.BO.Generic;
 
 namespace PrileVex.AM.ServiceProxy
 {
-    public class QueryExpService : IQueryExpService
+    public partial class QueryExpService : IQueryExpService
     {
         /// <summary>
         /// The list-check query of the expression; an empty one when the expression has none.

@@ -8,7 +8,7 @@ using PrileVex.RIA.Base.BO;
 
 namespace PrileVex.AM.ServiceProxy
 {
-    public class QuerySchemeSetService : IQuerySchemeSetService
+    public partial class QuerySchemeSetService : IQuerySchemeSetService
     {
         private static readonly Regex refSuffix = new Regex(@"\(引用(\d+)\)");
 

@@ -20,7 +20,7 @@ using Rule = PrileVex.AM.Models.Rule.Rule;
 
 namespace PrileVex.AM.ServiceProxy
 {
-    public class RuleService : IRuleService
+    public partial class RuleService : IRuleService
     {
         private static readonly Regex RefSuffix = new Regex(@"\(引用(\d+)\)$");
 

@@ -5,7 +5,7 @@ using PrileVex.RIA.Base.BO.Generic;
 
 namespace PrileVex.AM.ServiceProxy.Interface
 {
-    public interface IAMCatalogService
+    public partial interface IAMCatalogService
     {
         IBusinessDataSetObject<AMCatalog> GetCatalogList(CatalogType catalogType);
     }

@@ -4,7 +4,7 @@ using PrileVex.RIA.Base.BO.Generic;
 
 namespace PrileVex.AM.ServiceProxy.Interface
 {
-    public interface IExternalService
+    public partial interface IExternalService
     {
         IBusinessDataSetObject<DataCenter> GetDataCenterList();
     }

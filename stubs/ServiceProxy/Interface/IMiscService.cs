@@ -4,7 +4,7 @@ using PrileVex.RIA.Base.BO.Generic;
 
 namespace PrileVex.AM.ServiceProxy.Interface
 {
-    public interface IMiscService
+    public partial interface IMiscService
     {
         int IsExistCompany(string companyId);
 

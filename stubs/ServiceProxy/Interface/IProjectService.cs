@@ -1,7 +1,7 @@
 // Stands in for the application server's project service contract; the module calls none of it.
 namespace PrileVex.AM.ServiceProxy.Interface
 {
-    public interface IProjectService
+    public partial interface IProjectService
     {
     }
 }

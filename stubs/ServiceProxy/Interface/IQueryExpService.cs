@@ -5,7 +5,7 @@ using PrileVex.RIA.Base.BO.Generic;
 
 namespace PrileVex.AM.ServiceProxy.Interface
 {
-    public interface IQueryExpService
+    public partial interface IQueryExpService
     {
         QueryExp GetQueryExpByExpId(string expId);
 

@@ -3,7 +3,7 @@ using PrileVex.AM.Models.Project;
 
 namespace PrileVex.AM.ServiceProxy.Interface
 {
-    public interface IQuerySchemeSetService
+    public partial interface IQuerySchemeSetService
     {
         SchemeCatalog GetSchemeCatalogByName(string name);
 

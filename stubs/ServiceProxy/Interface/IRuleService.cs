@@ -9,7 +9,7 @@ using Rule = PrileVex.AM.Models.Rule.Rule;
 
 namespace PrileVex.AM.ServiceProxy.Interface
 {
-    public interface IRuleService
+    public partial interface IRuleService
     {
         #region 树和分类
 
