@@ -19,12 +19,12 @@ namespace PrileVex.AM.Rule.Tests
         {
             TreeNodeInfo node = new TreeNodeInfo { nodeData = new RuleCatalog() };
 
-            Assert.Equal("/PrileVex.AM.Rule;component/Images/catalog.png", node.imageSource);
+            Assert.Equal("/images/AuditManagement/Tree/catalog.png", node.imageSource);
         }
 
         [Theory]
-        [InlineData(false, "/PrileVex.AM.Rule;component/Images/rule.png")]
-        [InlineData(true, "/PrileVex.AM.Rule;component/Images/rule_stop.png")]
+        [InlineData(false, "/images/AuditManagement/Tree/rule.png")]
+        [InlineData(true, "/images/AuditManagement/Tree/rule_stop.png")]
         public void RuleNodeImageFollowsWhetherTheRuleIsStopped(bool isStop, string expected)
         {
             Models.Rule.Rule rule = new Models.Rule.Rule { isStop = isStop };

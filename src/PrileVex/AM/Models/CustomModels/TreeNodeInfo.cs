@@ -10,8 +10,8 @@ namespace PrileVex.AM.Models.CustomModels
     /// </summary>
     public class TreeNodeInfo : AbstractBusinessObject
     {
-        // Images of the rule project (PrileVex.AM.Rule), as a WPF Image.Source path.
-        private const string ImageFolder = "/PrileVex.AM.Rule;component/Images/";
+        // Images of the rule project (PrileVex.AM.Rule, images/AuditManagement/Tree), as a WPF Image.Source path.
+        private const string ImageFolder = "/images/AuditManagement/Tree/";
 
         private IBusinessDataSetObject<TreeNodeInfo> children = new BusinessDataSetObject<TreeNodeInfo>();
         private SelectStateType selectState;
