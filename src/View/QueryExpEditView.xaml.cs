@@ -97,7 +97,7 @@ namespace PrileVex.AM.Rule.View
             queryExpService = new QueryExpService();
             // The name box is prefilled only on insert. In other cases it relies on the
             // DataContext binding set next.
-            if (controller.ViewModel.CurrentOperator == OperatorType.Insert)
+            if (controller.ViewModel.CurrentOperator == OperatorType.New)
             {
                 queryExpName.Text = controller.ViewModel.CurQueryExp.queryExpName;
             }
@@ -118,7 +118,7 @@ namespace PrileVex.AM.Rule.View
             controller.SetQueryExpList();
 
             queryExpService = new QueryExpService();
-            if (controller.ViewModel.CurrentOperator == OperatorType.Insert)
+            if (controller.ViewModel.CurrentOperator == OperatorType.New)
             {
                 queryExpName.Text = controller.ViewModel.CurQueryExp.queryExpName;
             }

@@ -258,7 +258,7 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>
         private void BtnAdd_Click(object sender, RoutedEventArgs e)
         {
-            controller.ViewModel.CurrentOperator = OperatorType.Add;
+            controller.ViewModel.CurrentOperator = OperatorType.New;
 
             controller.ViewModel.CurQueryExp = new QueryExp();
             // The add button is enabled only when a catalog node is selected, so the tag here is
@@ -455,7 +455,7 @@ namespace PrileVex.AM.Rule.View
             // and view start from a condition node, so the list to refresh is its parent.
             switch (controller.ViewModel.CurrentOperator)
             {
-                case OperatorType.Add:
+                case OperatorType.New:
                     return curSelectedItem;
                 default:
                     return curSelectedItem.ParentItem;

@@ -17,7 +17,6 @@ using PrileVex.AM.Common.Dialog;
 using PrileVex.AM.CommonModule.IConfigManager;
 using Telerik.Windows;
 using PrileVex.AM.Common.TreeDataBinding;
-using PrileVex.AM.Reference.Fmis;
 using PrileVex.AM.Common.Context;
 using PrileVex.AM.Rule.Controller.Interface;
 using PrileVex.RIA.Base.BO.Generic;

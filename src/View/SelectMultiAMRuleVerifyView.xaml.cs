@@ -11,8 +11,6 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using PrileVex.AM.Common.Context;
-using PrileVex.AM.Reference.CommonUl.DialogWindow.Controller;
-using PrileVex.AM.Reference.CommonUl.DialogWindow.Controller.Interface;
 using PrileVex.AM.Models.Rule;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;

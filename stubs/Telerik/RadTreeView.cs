@@ -98,44 +98,6 @@ namespace Telerik.Windows.Controls
             }
         }
 
-        /// <summary>
-        /// Expands or collapses the item's container; with the last argument also its children.
-        /// </summary>
-        public void SetSingleExpandState(object item, bool isExpanded, bool includeChildren)
-        {
-            RadTreeViewItem container = this.ContainerFromItemRecursive(item);
-            if (container == null)
-            {
-                // 先布局，生成刚展开的子项
-                this.UpdateLayout();
-                container = this.ContainerFromItemRecursive(item);
-            }
-            if (container != null)
-            {
-                if (includeChildren && isExpanded)
-                {
-                    container.ExpandSubtree();
-                }
-                else if (includeChildren)
-                {
-                    container.CollapseAll();
-                }
-                else
-                {
-                    container.IsExpanded = isExpanded;
-                }
-            }
-        }
-
-        public void SetSelectedState(object item, bool isSelected)
-        {
-            RadTreeViewItem container = this.ContainerFromItemRecursive(item);
-            if (container != null)
-            {
-                container.IsSelected = isSelected;
-            }
-        }
-
         protected override DependencyObject GetContainerForItemOverride()
         {
             return new RadTreeViewItem();

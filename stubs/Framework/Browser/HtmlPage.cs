@@ -1,5 +1,5 @@
 // Stand-in for Silverlight's bridge to the host page's script (System.Windows.Browser) and for
-// the host page itself: its four functions answer from the data in Portal/portal.json.
+// the host page itself: its five functions answer from the data in Portal/portal.json.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,7 +63,8 @@ namespace System.Windows.Browser
                 { "callFmisSetFetchExpression", Function(CallFmisSetFetchExpression) },
                 { "selectWebGLDX", Function(SelectWebGLDX) },
                 { "GetAMResult", Function(GetAMResult) },
-                { "SelectWebKM", Function(SelectWebKM) }
+                { "SelectWebKM", Function(SelectWebKM) },
+                { "callFmisGistFilter", Function(CallFmisGistFilter) }
             }, null);
         }
 
@@ -156,6 +157,34 @@ namespace System.Windows.Browser
                 }
             }
             return Result(new Dictionary<string, object> { { "selectedKM", selected.ToString() } });
+        }
+
+        /// <summary>
+        /// (Host, UnitCode, UserCode, CorpIdTop, GistId, FilterTxt): the finance server's filter
+        /// dialog (检索条件) opens on the gist's filter and it is confirmed; a new gist gets a filter
+        /// on the unit's accounts. No server or no accounts, nothing picked.
+        /// </summary>
+        private static object CallFmisGistFilter(object[] args)
+        {
+            string host = Argument(args, 0);
+            string unitCode = Argument(args, 1);
+            string filterTxt = Argument(args, 5);
+            Dictionary<string, List<AccountData>> accounts = PortalData.Current.Accounts;
+            List<AccountData> unitAccounts;
+            if (string.IsNullOrEmpty(host) || unitCode == null || accounts == null || !accounts.TryGetValue(unitCode, out unitAccounts) || unitAccounts.Count == 0)
+            {
+                return Result(new Dictionary<string, object> { { "IsGetResult", false } });
+            }
+            if (string.IsNullOrEmpty(filterTxt))
+            {
+                filterTxt = "科目 属于 (" + string.Join(",", unitAccounts.Select(a => a.ItemCode + " " + a.Caption)) + ")";
+            }
+            return Result(new Dictionary<string, object>
+            {
+                { "IsGetResult", true },
+                { "GistId", Argument(args, 4) ?? string.Empty },
+                { "FilterTxt", filterTxt }
+            });
         }
     }
 }

@@ -5,9 +5,7 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using PrileVex.AM.Common.Context;
-using PrileVex.AM.Common.Dialog.AMDialog;
 using PrileVex.AM.Common.Dialog;
-using PrileVex.AM.Common.MessageDefine;
 using PrileVex.Portal.Common.UnityModel.ViewModel;
 using PrileVex.RIA.Base.BO.Generic;
 using PrileVex.AM.Models.Rule;
@@ -15,7 +13,6 @@ using PrileVex.AM.Models.CustomModels;
 using PrileVex.AM.Models;
 using PrileVex.AM.Common;
 using PrileVex.AM.CommonModule.View.Interface;
-using PrileVex.AM.CommonModule.IConfigManager;
 
 namespace PrileVex.AM.CommonModule.View
 {
