@@ -15,6 +15,7 @@ using Expression = PrileVex.AM.Models.Rule.Expression;
 
 namespace PrileVex.AM.Rule.Controller
 {
+    using Reference = PrileVex.AM.Models.Rule.Reference;
     /// <summary>
     /// 批量下载控制器
     /// </summary>

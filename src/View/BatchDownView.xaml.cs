@@ -54,12 +54,12 @@ namespace PrileVex.AM.Rule.View
             // Assumes the image sits directly inside the template's StackPanel and is bound to a
             // TreeNodeInfo. Any other layout gives a null and throws.
             var node = ((sender as Image).Parent as StackPanel).DataContext as TreeNodeInfo;
-            // Clicking toggles between Normal and UnSelected only. A node in any other state
+            // Clicking toggles between selected and nonSelected only. A node in any other state
             // ignores the click.
-            if (node.SelectState == SelectStateType.Normal)
-                controller.SetNodeState(node, SelectStateType.UnSelected);
-            else if (node.SelectState == SelectStateType.UnSelected)
-                controller.SetNodeState(node, SelectStateType.Normal);
+            if (node.SelectState == SelectStateType.selected)
+                controller.SetNodeState(node, SelectStateType.nonSelected);
+            else if (node.SelectState == SelectStateType.nonSelected)
+                controller.SetNodeState(node, SelectStateType.selected);
         }
 
         private void BtnOK_Click(object sender, RoutedEventArgs e)

@@ -3,6 +3,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
+using SelectionChangedEventArgs = System.Windows.Controls.SelectionChangedEventArgs;
 using PrileVex.AM.Common.Dialog;
 using PrileVex.AM.Models.Rule;
 using PrileVex.AM.Rule.Controller.Interface;

@@ -11,6 +11,7 @@ using PrileVex.AM.Rule.View.Interface;
 using PrileVex.Portal.Common.UnityModel.Control;
 using PrileVex.Portal.Common.UnityModel.View;
 using Telerik.Windows.Controls;
+using SelectionChangedEventArgs = System.Windows.Controls.SelectionChangedEventArgs;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -24,7 +25,7 @@ namespace PrileVex.AM.Rule.View
 		private bool isClickOk;
 		private IRuleViewModel viewModel;
 		private readonly IExpController controller;
-		private Reference selectedReference;
+		private Models.Rule.Reference selectedReference;
 		private RatioFetch selectedRatioFetch;
 
 		#endregion
@@ -406,6 +407,45 @@ namespace PrileVex.AM.Rule.View
 			this.controller.ShowReferenceSelect(OnReferenceSelectComplete);
 		}
 		
+		/// <summary>
+		/// 选中指标后：显示指标名称，备好年、月，可以添加
+		/// </summary>
+		/// <param name="result"></param>
+		private void OnRatioSelectComplete(object result)
+		{
+			RatioFetch ratio = result as RatioFetch;
+			if (ratio == null)
+			{
+				return;
+			}
+			this.txtRatio.Text = ratio.chnExp;
+			if (this.cmbRatioYear.Items.Count == 0)
+			{
+				for (int year = DateTime.Today.Year; year > DateTime.Today.Year - 10; year--)
+				{
+					this.cmbRatioYear.Items.Add(new KeyStringObjectPair { Key = year.ToString(), ValueString = year + "年" });
+				}
+				for (int month = 1; month <= 12; month++)
+				{
+					this.cmbRatioMonth.Items.Add(new KeyStringObjectPair { Key = month.ToString(), ValueString = month + "月" });
+				}
+				this.cmbRatioYear.SelectedIndex = 0;
+				this.cmbRatioMonth.SelectedIndex = DateTime.Today.Month - 1;
+			}
+			this.btnAddRatioToFormula.IsEnabled = true;
+		}
+
+		/// <summary>
+		/// 选中参照项后：显示参照项名称，可以添加
+		/// </summary>
+		/// <param name="result"></param>
+		private void OnReferenceSelectComplete(object result)
+		{
+			this.selectedReference = ((PrileVex.AM.Reference.View.ReferenceViewModel)result).SelectedReference;
+			this.txtReference.Text = this.selectedReference.referenceName;
+			this.btnAddReferenceToFormula.IsEnabled = true;
+		}
+
 		#endregion
 	}
 }

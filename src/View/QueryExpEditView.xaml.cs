@@ -10,6 +10,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 
 using Telerik.Windows.Controls;
+using SelectionChangedEventArgs = System.Windows.Controls.SelectionChangedEventArgs;
 using PrileVex.AM.Common.Context;
 using PrileVex.AM.Models.Misc;
 using PrileVex.AM.ServiceProxy;
@@ -25,7 +26,6 @@ using PrileVex.AM.Models.Common;
 using PrileVex.AM.Common.Dialog;
 using System.Windows.Browser;
 using PrileVex.Portal.Services.Context.JsCallBack;
-using PrileVex.AM.ServiceProxy.Utility;
 
 namespace PrileVex.AM.Rule.View
 {

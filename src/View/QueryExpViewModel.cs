@@ -14,7 +14,6 @@ using PrileVex.Portal.Common.UnityModel.ViewModel;
 using PrileVex.AM.CommonModule.Model;
 using PrileVex.RIA.Base.Collection;
 using PrileVex.AM.Models.Misc;
-using PrileVex.AM.CommonModule.Consts;
 
 namespace PrileVex.AM.Rule.View
 {

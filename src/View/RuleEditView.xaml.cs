@@ -13,7 +13,6 @@ using Telerik.Windows;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 using PrileVex.AM.CommonModule.View;
-using PrileVex.AM.CommonModule.ViewModel;
 using PrileVex.AM.Common.Dialog;
 using PrileVex.AM.Models;
 using PrileVex.AM.Models.Rule;
@@ -24,7 +23,6 @@ using PrileVex.Portal.Common.UnityModel.Control;
 using PrileVex.Portal.Common.UnityModel.View;
 using PrileVex.Portal.Services.AppServices;
 using PrileVex.AM.Rule.Controller.Interface;
-using PrileVex.AM.CommonModule.Constant;
 using PrileVex.RIA.Base.BO.Generic;
 namespace PrileVex.AM.Rule.View
 {

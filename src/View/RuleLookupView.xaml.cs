@@ -6,6 +6,7 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
+using Telerik.Windows;
 using Telerik.Windows.Controls;
 using PrileVex.AM.Rule.View.Interface;
 using PrileVex.AM.Rule.Controller.Interface;

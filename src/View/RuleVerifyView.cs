@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Linq;
 using Telerik.Windows.Controls;
-using PrileVex.AM.CommonModule.Configuration;
 using PrileVex.AM.Common.Dialog;
 using PrileVex.AM.Common.Context;
 using PrileVex.AM.Models.Common;

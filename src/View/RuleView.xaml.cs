@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Telerik.Windows;
 using Telerik.Windows.Controls;
+using SelectionChangedEventArgs = System.Windows.Controls.SelectionChangedEventArgs;
 using Telerik.Windows.Controls.GridView;
 using PrileVex.AM.Common.Dialog;
 using PrileVex.AM.CommonModule.View.Interface;

@@ -34,7 +34,7 @@ namespace PrileVex.AM.Rule.View
             RuleRelatingInfoLoaded = new Dictionary<string, Models.Rule.Rule>();
             DataCenterList = new BusinessDataSetObject<DataCenter>();
             RefApplyRangeList = new BusinessDataSetObject<ApplyRange>();
-            RefReferenceList = new BusinessDataSetObject<Reference>();
+            RefReferenceList = new BusinessDataSetObject<Models.Rule.Reference>();
             RefQuerySchemeList = new BusinessDataSetObject<QueryScheme>();
             CurDataCenterRuleList = new BusinessDataSetObject<Models.Rule.Rule>();
             // The second area starts visible. The property name keeps its lowercase first letter,
@@ -272,7 +272,7 @@ namespace PrileVex.AM.Rule.View
             set;
         }
 
-        public IBusinessDataSetObject<Reference> RefReferenceList 
+        public IBusinessDataSetObject<Models.Rule.Reference> RefReferenceList 
         {
             get;
             set;

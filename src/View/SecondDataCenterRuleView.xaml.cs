@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Telerik.Windows.Controls;
+using Telerik.Windows.Controls.GridView;
 using PrileVex.AM.CommonModule.Helper;
 using PrileVex.AM.Models;
 using PrileVex.AM.Models.CustomModels;
@@ -12,9 +13,7 @@ using PrileVex.AM.Models.Rule;
 using PrileVex.AM.Rule.View.Interface;
 using PrileVex.AM.Rule.Controller;
 using PrileVex.AM.Common;
-using PrileVex.AM.Common.Dialog.AMDialog;
 using PrileVex.AM.Common.Dialog;
-using PrileVex.AM.CommonModule.IConfigManager;
 using Telerik.Windows;
 using PrileVex.AM.Common.TreeDataBinding;
 using PrileVex.AM.Common.Context;
@@ -138,7 +137,7 @@ namespace PrileVex.AM.Rule.View
                         GridVerifyBinding();
                         // Re-enabling is queued again so it runs after the check events raised
                         // above have been dispatched and skipped.
-                        Dispatcher.BeginInvoke(delegate
+                        Dispatcher.BeginInvoke((Action)delegate
                         {
                             this.isFireEvent = true;
                             this.trvRuleCatalog.IsEnabled = true;
@@ -245,7 +244,7 @@ namespace PrileVex.AM.Rule.View
                             this.SetSelectedChildItem(itemClicked as CommTreeViewItem, false);
                         }
                         GridVerifyBinding();
-                        Dispatcher.BeginInvoke(delegate
+                        Dispatcher.BeginInvoke((Action)delegate
                         {
                             this.isFireEvent = true;
                             this.trvRuleCatalog.IsEnabled = true;

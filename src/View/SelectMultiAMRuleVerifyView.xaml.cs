@@ -14,12 +14,10 @@ using PrileVex.AM.Common.Context;
 using PrileVex.AM.Models.Rule;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
-using PrileVex.AM.CommonModule.Interface;
 using PrileVex.AM.Rule.Controller.Interface;
 using PrileVex.AM.Rule.Controller;
 using PrileVex.AM.CommonModule.Helper;
 using PrileVex.RIA.Base.BO; 
-using PrileVex.AM.Common.View.Exp;
 using PrileVex.AM.CommonModule.NavData;
 using PrileVex.RIA.Base.Util.Serilialier;
 using PrileVex.RIA.Base.BO.Generic;
@@ -205,10 +203,10 @@ namespace PrileVex.AM.Rule.View
         private void CreateRadWindow(EventHandler<WindowClosedEventArgs> window_Closed)
         {
             this.dialogWindow = new RadWindow();
-            this.dialogWindow.WindowStartupLocation = Telerik.Windows.Controls.WindowStartupLocation.CenterOwner;
+            this.dialogWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             this.dialogWindow.WindowState = WindowState.Normal;
             this.dialogWindow.CanClose = true;
-            this.dialogWindow.ResizeMode = Telerik.Windows.Controls.ResizeMode.CanResize;
+            this.dialogWindow.ResizeMode = ResizeMode.CanResize;
             this.dialogWindow.Background = new SolidColorBrush(Colors.White);
             this.dialogWindow.Header = "选择稽核内容";
             // The size and margin are set on this control, not on the window, so the window fits

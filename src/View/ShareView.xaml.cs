@@ -95,15 +95,15 @@ namespace PrileVex.AM.Rule.View
             StackPanel stackPanel = ((Image)sender).Parent as StackPanel;
             TreeNodeInfo node = stackPanel.DataContext as TreeNodeInfo;
 
-            // Only Selected and NotSelected toggle; a node in any other state is left unchanged
+            // Only selected and nonSelected toggle; a node in any other state is left unchanged
             // when clicked.
-            if (node.SelectState == SelectStateType.NotSelected)
+            if (node.SelectState == SelectStateType.nonSelected)
             {
-                controller.SetNodeState(node, SelectStateType.Selected);
+                controller.SetNodeState(node, SelectStateType.selected);
             }
-            else if (node.SelectState == SelectStateType.Selected)
+            else if (node.SelectState == SelectStateType.selected)
             {
-                controller.SetNodeState(node, SelectStateType.NotSelected);
+                controller.SetNodeState(node, SelectStateType.nonSelected);
             }
         }
 

@@ -11,7 +11,6 @@ using PrileVex.AM.Common.Dialog;
 using PrileVex.AM.Models.Common;
 using PrileVex.AM.Models.Rule;
 using PrileVex.AM.Rule.View.Interface;
-using PrileVex.AM.ServiceProxy.Proxy;
 
 using Telerik.Windows;
 using Telerik.Windows.Controls;
@@ -59,7 +58,7 @@ namespace PrileVex.AM.Rule.View
             dialogWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
             dialogWindow.WindowState = WindowState.Normal;
             dialogWindow.CanClose = true;
-            dialogWindow.ResizeMode = Telerik.Windows.Controls.ResizeMode.CanResize;
+            dialogWindow.ResizeMode = ResizeMode.CanResize;
             dialogWindow.Background = new SolidColorBrush(Colors.White);
             dialogWindow.Header = "停用";
             dialogWindow.Content = this;

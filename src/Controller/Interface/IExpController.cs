@@ -63,7 +63,7 @@ namespace PrileVex.AM.Rule.Controller.Interface
 
         void AddFmisFetchToFormula();
         void AddConstToFormula(string constText);
-        void AddReferenceToFormula(Reference reference);
+        void AddReferenceToFormula(Models.Rule.Reference reference);
         void AddRatioFetchToFormula(Models.External.RatioFetch ratioFetch);
 
         void ShowRatioSelect(OnComplete onComplete);

@@ -113,7 +113,7 @@ namespace PrileVex.AM.Rule.Controller.Interface
         /// 修改指标
         /// </summary>
         /// <param name="reference"></param>
-        void ModifyReference(Reference reference);
+        void ModifyReference(Models.Rule.Reference reference);
         /// <summary>
         /// 是否可以删除核查条件
         /// </summary>
@@ -213,7 +213,7 @@ namespace PrileVex.AM.Rule.Controller.Interface
         /// 获取数据引用列表
         /// </summary>
         /// <returns></returns>
-        IBusinessDataSetObject<ReferenceValue> GetReferenceValueList(Reference reference);
+        IBusinessDataSetObject<ReferenceValue> GetReferenceValueList(Models.Rule.Reference reference);
         /// <summary>
         /// Disable takes a rule object while Enable takes only an id.
         /// </summary>
