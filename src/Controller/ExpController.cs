@@ -280,7 +280,6 @@ namespace PrileVex.AM.Rule.Controller
                 string msg = string.Empty;
                 foreach (var exp in list)
                 {
-                    exp.bod.state = BusinessObjectState.DELETE_STATE;
                     msg = msg + exp.formula + "、";
                     i++;
                     if (i >= 3)
@@ -320,7 +319,6 @@ namespace PrileVex.AM.Rule.Controller
                 string msg = string.Empty;
                 foreach (var exp in list)
                 {
-                    exp.bod.state = BusinessObjectState.DELETE_STATE;
                     msg = msg + exp.formula + "、";
                     i++;
                     if (i >= 3)
@@ -397,7 +395,9 @@ namespace PrileVex.AM.Rule.Controller
                 expression.isApplyAllComp = true;
                 expression.compId = ruleVerify.compId;
                 expression.dataCenter = ruleVerify.dataCenter;
+                expression.xtdwId = ruleVerify.xtdwId;
                 expression.validCompanyList = miscService.GetCompanyListByCompanyCode() as BusinessDataSetObject<Company>; 
+                expression.bod.state = BusinessObjectState.NEW_STATE;
                 ViewModel.CurrentEditExpression = expression;
 
                 ShowNewExpressionEditor();
@@ -439,7 +439,9 @@ namespace PrileVex.AM.Rule.Controller
             expression.isApplyAllComp = true;
             expression.compId = ruleVerify.compId;
             expression.dataCenter = ruleVerify.dataCenter;
+            expression.xtdwId = ruleVerify.xtdwId;
             expression.validCompanyList = miscService.GetCompanyListByCompanyCode() as BusinessDataSetObject<Company>;   
+            expression.bod.state = BusinessObjectState.NEW_STATE;
             ViewModel.CurrentEditExpression = expression;
         }
 
@@ -1109,7 +1111,7 @@ namespace PrileVex.AM.Rule.Controller
                 ei.fetchType = 1;
                 ei.expId = ViewModel.CurrentEditExpression.expId;
                 ei.expItemId = GuidMaker.NewGuid();
-                ei.expItemShowName = ei.formulaComment;
+                ei.expItemShowName = fmisFormula.bdszw;
                 // This number is only provisional. It is counted from the saved item list, and
                 // ApplyFormulaChange renumbers every item in display order.
                 ei.expItemNo = GetNewExpressionItemNo();
@@ -1837,14 +1839,14 @@ namespace PrileVex.AM.Rule.Controller
             ViewModel.CurrentEditExpression = expression;
             bool isModifyInMainForm = ViewModel.CurrentTreeNodeInfo.nodeData is RuleVerify;
             // state 1 is the default used when editing in the main form. In the rule editor the
-            // StateManager result is kept and the expression is held at UPDATE_STATE while the
-            // dialog is open.
+            // StateManager result is kept. In both the expression is held at UPDATE_STATE while
+            // the dialog is open.
             int state = 1;
             if (!isModifyInMainForm)
             {
                 state = StateManager.GetFinalState(ViewModel.CurrentEditRuleVerify, ViewModel.CurrentEditExpression);
-                ViewModel.CurrentEditExpression.bod.state = BusinessObjectState.UPDATE_STATE;
             }
+            ViewModel.CurrentEditExpression.bod.state = BusinessObjectState.UPDATE_STATE;
 
 
             // Items are loaded before Edit is called so that Edit, and a later CancelUpdate, also
@@ -1870,13 +1872,9 @@ namespace PrileVex.AM.Rule.Controller
                     ViewModel.CurrentEditExpression.expressionItemList.CancelUpdate();
                     ViewModel.CurrentEditExpression.expAnalyseItemList.CancelUpdate();
                     ViewModel.CurrentEditExpression.CancelUpdate();
-                    if (!isModifyInMainForm)
-                    {
-                        // In the rule editor the forced UPDATE_STATE is replaced with the state
-                        // from before editing, so a cancelled edit does not mark the expression
-                        // changed.
-                        ViewModel.CurrentEditExpression.bod.state = state;
-                    }
+                    // The forced UPDATE_STATE is replaced with the state from before editing, so
+                    // a cancelled edit does not mark the expression changed.
+                    ViewModel.CurrentEditExpression.bod.state = state;
                 }
                 if (onComplete != null)
                 {

@@ -695,6 +695,7 @@ namespace PrileVex.AM.Rule.Controller
 
                 var refValueList =
                     this.ruleService.GetReferenceValueList(serverUrl, reference);
+                reference.referenceValueList = (BusinessDataSetObject<ReferenceValue>)refValueList;
 
                 foreach (ReferenceValue value in refValueList.list)
                 {

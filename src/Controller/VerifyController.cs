@@ -137,8 +137,8 @@ namespace PrileVex.AM.Rule.Controller
             completeHandler = onComplete;
 
             RuleVerify ruleVerify = RuleVerify.GetNewInstance();
-            // A new verify starts enabled and not handed down, and takes its company and data
-            // center from the rule.
+            // A new verify starts enabled and not handed down, and takes its company, data center
+            // and owning unit from the rule.
             ruleVerify.verifyId = Guid.GuidMaker.NewGuid();
             ruleVerify.ruleId = rule.ruleId;
             ruleVerify.expType = (int)ExpType.ExpTypeVerify;
@@ -148,6 +148,7 @@ namespace PrileVex.AM.Rule.Controller
             ruleVerify.isStop = false;
             ruleVerify.compId = rule.compId;
             ruleVerify.dataCenter = rule.dataCenter;
+            ruleVerify.xtdwId = rule.xtdwId;
 
             ViewModel.CurrentEditRuleVerify = ruleVerify;
             ViewModel.CurrentEditRuleVerify.bod.state = BOState.New;
@@ -244,12 +245,12 @@ namespace PrileVex.AM.Rule.Controller
             if (!isModifyInMainForm)
             {
                 // Outside the main form the state the verify should finally carry is computed
-                // first and kept in the local state. bod.state is then set to Deleted, which is
-                // the same value EditAskData_Closed writes after an ask-data edit, and the close
-                // handler uses that value to tell whether the dialog changed anything.
+                // first and kept in the local state.
                 state = StateManager.GetFinalState(ViewModel.CurrentEditRule, ViewModel.CurrentEditRuleVerify);
-                ViewModel.CurrentEditRuleVerify.bod.state = BOState.Deleted;
             }
+            // bod.state is set to Deleted, the same value EditAskData_Closed writes after an
+            // ask-data edit, so OK saves a plain name or content change too.
+            ViewModel.CurrentEditRuleVerify.bod.state = BOState.Deleted;
 
             ViewModel.CurrentEditRuleVerify.Edit();
             var formView = new RuleVerifyView(this);
@@ -261,8 +262,7 @@ namespace PrileVex.AM.Rule.Controller
             }
             Dialogs.ShowModelDialog(formView, title, (object e, WindowClosedEventArgs o) =>
             {
-                // Saving happens only when OK was clicked and the state has moved to Deleted or
-                // New; an unchanged verify stays in Update and goes to the else branch.
+                // Saving happens only when OK was clicked and the state is Deleted or New.
                 if (formView.IsClickOk && (ViewModel.CurrentEditRuleVerify.bod.state == BOState.Deleted || ViewModel.CurrentEditRuleVerify.bod.state == BOState.New))
                 {
                     SaveRuleVerify(isModifyInMainForm, state);

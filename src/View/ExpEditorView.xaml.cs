@@ -349,6 +349,7 @@ namespace PrileVex.AM.Rule.View
              return this.controller.CheckExpApplyDateByAllCompany(expList, applyBeginDate, (isClick) =>
                 {
                     this.ViewModel.CurrentEditExpression.IsValidate = true;
+                    this.controller.updateExpContent();
                     //单击各稽核公式的保存按钮
                     this.IsClickOk = true;
                     ((RadWindow)this.Parent).DialogResult = true;
@@ -450,6 +451,7 @@ namespace PrileVex.AM.Rule.View
                 return this.controller.CheckExpApplyDateByAllCompany(tempExpList, date,(isClick) =>
                 {
                     this.ViewModel.CurrentEditExpression.IsValidate = true;
+                    this.controller.updateExpContent();
                     //单击各稽核公式的保存按钮
                     this.IsClickOk = true;
                     ((RadWindow)this.Parent).DialogResult = true;

@@ -745,6 +745,7 @@ namespace PrileVex.AM.Rule.View
             // IsClickOk is not set on this path.
             return this.controller.CheckExpApplyDateByAllCompany(workingExpList, dataTimeStr, isClick =>
             {
+                this.SetId();
                 ViewModel.CurrentEditExpression.IsValidate = true;
                 ((RadWindow)this.Parent).DialogResult = true;
                 ((RadWindow)this.Parent).Close();

@@ -731,11 +731,7 @@ namespace PrileVex.AM.Rule.View
             bool exist = queryExpService.CheckUnique(queryExp,
                              CatalogType.Query);
 
-            if (exist)
-            {
-                Close(true);
-            }
-            else
+            if (!exist)
             {
                 Dialogs.Prompt("存在同名的查询条件，请重新输入。");
                 return true;

@@ -266,9 +266,9 @@ namespace PrileVex.AM.Rule.View
                 return;
             }
 
-            // This marks the rule as Edit with no check, unlike Add and Modify, so a rule in the
-            // New state also becomes Edit.
-            ViewModel.CurrentEditRule.bod.state = RIA.Base.BO.BOState.Edit;
+            // A rule still in New stays New, so it is inserted when the rule is saved.
+            if (ViewModel.CurrentEditRule.bod.state != RIA.Base.BO.BOState.New)
+                ViewModel.CurrentEditRule.bod.state = RIA.Base.BO.BOState.Edit;
             verifyController.DeleteAskData(ViewModel.CurrentEditRuleVerify, gridInfo.SelectedItem as AskData);
         }
 
@@ -582,6 +582,14 @@ namespace PrileVex.AM.Rule.View
         void RestorePartitionInfo()
         {
             RuleVerify currRuleVerify = ViewModel.CurrentEditRuleVerify;
+
+            // Bands are stored only for the numeric type, so saved bands reopen as 数值 with an
+            // icon style of as many icons as there are bands.
+            if (currRuleVerify.verifyValueSignList.list.Count() > 0)
+            {
+                cmbResultType.SelectedIndex = (int)ResultType.Numeric;
+                cmbIconStyle.SelectedItem = (cmbIconStyle.ItemsSource as PartitionIconStyleDictionary).FirstOrDefault(s => s.IconCount == currRuleVerify.verifyValueSignList.list.Count()) ?? cmbIconStyle.SelectedItem;
+            }
 
             for (int i = 0; i < currRuleVerify.verifyValueSignList.list.Count(); i++)
             {

@@ -96,7 +96,7 @@ namespace PrileVex.AM.Rule.View
             switch (status)
             {
                 case Status.Save:
-                    this.ruleController.LoadBusinessObject(null);
+                    this.RefreshMain();
                     break;
                 default: break;
             }

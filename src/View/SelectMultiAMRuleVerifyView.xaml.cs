@@ -77,6 +77,7 @@ namespace PrileVex.AM.Rule.View
         public SelectMultiAMRuleVerifyView()
         {
             this.InitializeComponent();
+            this.gridVerify.AddHandler(GridViewCellBase.CellDoubleClickEvent, new EventHandler<Telerik.Windows.RadRoutedEventArgs>(OnCellDoubleClick), true);
             this.controller = new SelectRuleVerifyController();
             tmrDown = new DispatcherTimer();
             // new TimeSpan(500) is 500 ticks, i.e. 0.05 ms, so the locate timer fires on nearly

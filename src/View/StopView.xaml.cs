@@ -25,7 +25,7 @@ namespace PrileVex.AM.Rule.View
         public StopView()
         {
             InitializeComponent();
-            this.timePicker.SelectedDate = DateTime.Now;
+            this.timePicker.SelectedDate = DateTime.Today;
             // The calendar cannot move past the moment the view was built.
             this.timePicker.DisplayDateEnd = DateTime.Now;
         }

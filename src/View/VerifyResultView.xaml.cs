@@ -8,6 +8,7 @@ using PrileVex.AM.CommonModule.Helper;
 using PrileVex.AM.CommonModule.Model;
 using PrileVex.AM.Models.Rule;
 using PrileVex.AM.Rule.Controller.Interface;
+using PrileVex.AM.Rule.Helper;
 using PrileVex.AM.Rule.View.Interface;
 using Telerik.Windows.Controls;
 using PrileVex.AM.Common.Dialog;
@@ -61,6 +62,81 @@ namespace PrileVex.AM.Rule.View
             // Modal: the user cannot interact with the rest of the page until this window closes.
             dialogWindow.ShowDialog();
         }
+
+        /// <summary>
+        /// 第1行是布尔结果的描述，第2至7行是数值结果的图标样式和分段
+        /// </summary>
+        private void SetResultPanels(bool isBool, bool isNumberValue)
+        {
+            foreach (UIElement child in LayoutRoot.Children)
+            {
+                int row = Grid.GetRow(child);
+                if (row == 1)
+                {
+                    child.Visibility = isBool ? Visibility.Visible : Visibility.Collapsed;
+                }
+                else if (row >= 2 && row <= 7)
+                {
+                    child.Visibility = isNumberValue ? Visibility.Visible : Visibility.Collapsed;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 反向时第i行用第IconCount-i+1个图标，如3个图标时第1至3行为3、2、1
+        /// </summary>
+        private void SetImagesSource(PartitionIconStyle partitionIconStyle, Boolean isReverse)
+        {
+            if (partitionIconStyle == null)
+            { return; }
+
+            for (int i = 1; i <= partitionIconStyle.IconCount; i++)
+            {
+                int index = isReverse ? partitionIconStyle.IconCount - i + 1 : i;
+                (this.FindName("image" + i.ToString()) as Image).Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(String.Format("{0}{1}-{2}.png", "/images/AuditManagement/PartitionIcon/PartitionIcon", index, partitionIconStyle.Index), UriKind.Relative));
+            }
+        }
+
+        /// <summary>
+        /// 第N行的比较符和值是第N+1行的上限，写在第N+1行的说明中，如“当 &lt; 60 且”
+        /// </summary>
+        private void SetLabelText(int controlIndex)
+        {
+            int labelIndex = controlIndex + 1;
+
+            RadComboBox cbbThan = this.FindName("cbbThan" + controlIndex.ToString()) as RadComboBox;
+            RadNumericUpDown nudValue = this.FindName("nudValue" + controlIndex.ToString()) as RadNumericUpDown;
+            TextBlock label = this.FindName("txtDisInfo" + labelIndex.ToString()) as TextBlock;
+
+            if (cbbThan != null && nudValue != null && label != null)
+            {
+                string than = cbbThan.SelectedIndex == 0 ? "<" : "<=";
+                string and = String.Empty;
+                if (labelIndex < (cbbICONStyle.SelectedItem as PartitionIconStyle).IconCount)
+                {
+                    and = " 且";
+                }
+
+                label.Text = String.Format("当 {0} {1}{2}", than, nudValue.Value.ToString(), and);
+            }
+        }
+
+        /// <summary>
+        /// 比较符框和数值框名称末位是所在的行号
+        /// </summary>
+        private static int RowOf(object sender)
+        {
+            string name = (sender as FrameworkElement).Name;
+            return int.Parse(name.Substring(name.Length - 1));
+        }
+
+        private void SetValueDesVisibility(Visibility visibility)
+        {
+            for (int i = 1; i <= 5; i++)
+            {
+                (this.FindName("txtValueDes" + i.ToString()) as UIElement).Visibility = visibility;
+            }
+        }
         #endregion
 
         #region 事件
@@ -71,7 +147,8 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void OK_Click(object sender, RoutedEventArgs e)
         {
-
+            dialogWindow.DialogResult = true;
+            dialogWindow.Close();
         }
 
         /// <summary>
@@ -81,7 +158,8 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void Cancel_Click(object sender, RoutedEventArgs e)
         {
-
+            dialogWindow.DialogResult = false;
+            dialogWindow.Close();
         }
 
         /// <summary>
@@ -91,7 +169,7 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void RbtnList_Checked(object sender, RoutedEventArgs e)
         {
-
+            SetResultPanels(false, false);
         }
 
         /// <summary>
@@ -101,7 +179,7 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void RbtnBool_Checked(object sender, RoutedEventArgs e)
         {
-
+            SetResultPanels(true, false);
         }
 
         /// <summary>
@@ -111,7 +189,7 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void RbtnNumberValue_Checked(object sender, RoutedEventArgs e)
         {
-
+            SetResultPanels(false, true);
         }
 
         /// <summary>
@@ -121,7 +199,7 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void ChkReverse_Checked(object sender, RoutedEventArgs e)
         {
-
+            SetImagesSource(cbbICONStyle.SelectedItem as PartitionIconStyle, true);
         }
 
         /// <summary>
@@ -131,7 +209,7 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void ChkReverse_Unchecked(object sender, RoutedEventArgs e)
         {
-
+            SetImagesSource(cbbICONStyle.SelectedItem as PartitionIconStyle, false);
         }
 
         /// <summary>
@@ -141,7 +219,7 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void ChkOnlyICON_Checked(object sender, RoutedEventArgs e)
         {
-
+            SetValueDesVisibility(Visibility.Collapsed);
         }
 
         /// <summary>
@@ -151,7 +229,7 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void ChkOnlyICON_Unchecked(object sender, RoutedEventArgs e)
         {
-
+            SetValueDesVisibility(Visibility.Visible);
         }
 
         /// <summary>
@@ -181,7 +259,7 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void CbbThan_SelectionChanged(object sender, Telerik.Windows.Controls.SelectionChangedEventArgs e)
         {
-
+            SetLabelText(RowOf(sender));
         }
 
         /// <summary>
@@ -191,7 +269,7 @@ namespace PrileVex.AM.Rule.View
         /// <param name="e"></param>
         private void NudValue_ValueChanged(object sender, Telerik.Windows.Controls.RadRangeBaseValueChangedEventArgs e)
         {
-
+            SetLabelText(RowOf(sender));
         }
         #endregion
     }

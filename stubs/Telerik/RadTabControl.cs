@@ -10,7 +10,8 @@ namespace Telerik.Windows.Controls
         private bool isReverting;
 
         /// <summary>
-        /// Raised before SelectionChanged; setting Handled keeps the previous tab selected.
+        /// Raised before SelectionChanged when a tab is left (not for the first tab selected when
+        /// the control loads); setting Handled keeps the previous tab selected.
         /// </summary>
         public event EventHandler<SelectionChangedEventArgs> PreviewSelectionChanged;
 
@@ -30,7 +31,7 @@ namespace Telerik.Windows.Controls
             if (!this.isReverting)
             {
                 SelectionChangedEventArgs args = new SelectionChangedEventArgs(e.RemovedItems, e.AddedItems);
-                if (this.PreviewSelectionChanged != null)
+                if (this.PreviewSelectionChanged != null && e.RemovedItems.Count > 0)
                 {
                     this.PreviewSelectionChanged(this, args);
                 }

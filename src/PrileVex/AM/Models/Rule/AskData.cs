@@ -7,12 +7,23 @@ namespace PrileVex.AM.Models.Rule
     /// </summary>
     public class AskData : AbstractBusinessObject
     {
+        private string _dataName;
+        private bool _isNeed;
+
         public string askDataId { get; set; }
 
         public string verifyId { get; set; }
 
-        public string dataName { get; set; }
+        public string dataName
+        {
+            get { return _dataName; }
+            set { _dataName = value; RaisePropertyChanged(nameof(dataName)); }
+        }
 
-        public bool isNeed { get; set; }
+        public bool isNeed
+        {
+            get { return _isNeed; }
+            set { _isNeed = value; RaisePropertyChanged(nameof(isNeed)); }
+        }
     }
 }

@@ -9,6 +9,8 @@ namespace PrileVex.AM.Models.Rule
     /// </summary>
     public class ExpressionItem : AbstractBusinessObject
     {
+        private string _expItemShowName;
+
         public string expItemId { get; set; }
 
         public string expId { get; set; }
@@ -16,7 +18,11 @@ namespace PrileVex.AM.Models.Rule
         // label in the formula: "A", "B", ...
         public string expItemName { get; set; }
 
-        public string expItemShowName { get; set; }
+        public string expItemShowName
+        {
+            get { return _expItemShowName; }
+            set { _expItemShowName = value; RaisePropertyChanged(nameof(expItemShowName)); }
+        }
 
         public int expItemNo { get; set; }
 
