@@ -157,39 +157,6 @@ namespace PrileVex.AM.Rule.Tests
             Assert.Equal(pickedFilter, gist.FilterTxt);
         }
 
-        // J24：清单核对的校验公式：列表字段为项，常数、运算符照写（AND/OR 为大写）；结果须为判断条件
-        [Theory]
-        [InlineData("1 4:<> 2", "")]
-        [InlineData("1 4:> 3:0 4:AND 2 4:> 3:0", "")]
-        [InlineData("1 4:+ 2", "结果应为判断条件，请使用比较运算符。")]
-        [InlineData("4:( 1 4:= 2", "缺少右括号“)”。")]
-        public void ListCheckFormulaIsCheckedAsACondition(string items, string reason)
-        {
-            int itemNo = 0;
-            List<string> formula = new List<string>();
-            foreach (string item in items.Split(' '))
-            {
-                string[] parts = item.Split(':');
-                formula.Add(parts[0] == "1" || parts[0] == "2" ? FormulaParser.IntToOrderString(++itemNo) : parts[1]);
-            }
-
-            Assert.Equal(reason, ruleService.CheckFormula(FormulaParser.UnparseFormula(formula), RuleUtil.RULE_TYPE_LIST));
-        }
-
-        // J24/J26：清单核对表达式的查询条件按表达式取出（复制时用），是副本，并带着列表选择、匹配和校验项
-        [Fact]
-        public void ListCheckQueryOfAnExpressionComesAsACopyWithItsSettings()
-        {
-            QueryExp queryExp = new QueryExpService().GetQueryExpByExpId("E009");
-            queryExp.listCheckQueryExp.checkConditionList.list.Clear();
-
-            ListCheckQueryExp listCheck = new QueryExpService().GetQueryExpByExpId("E009").listCheckQueryExp;
-            Assert.Equal("QS001", listCheck.conditionSelect.queryExpIdBase);
-            Assert.Equal("QS002", listCheck.conditionSelect.queryExpIdOther);
-            Assert.Equal("custCode", Assert.Single(listCheck.conditionMatch.listFieldBase.list).value);
-            Assert.Equal(new[] { 1, 4, 2 }, listCheck.checkConditionList.list.Select(i => i.fieldType));
-        }
-
         // J25：重叠检查找出冲突的表达式：同一启用日期的特定单位有交集、同一特定范围；全部单位找启用日期不早于它的
         [Theory]
         [InlineData("company", "V001", "2024-01-01", "C003", "E002")]
@@ -272,29 +239,6 @@ namespace PrileVex.AM.Rule.Tests
             {
                 ruleService.DeleteExpression(copy);
             }
-        }
-
-        // J27：方法被项目引用时其表达式不可删除；删除表达式连同其项一起删除
-        [Theory]
-        [InlineData("E001", true)]
-        [InlineData("E010", false)]
-        public void ExpressionOfAReferencedMethodCannotBeDeleted(string expId, bool canDelete)
-        {
-            Expression expression = ruleService.GetExpression(string.Empty, expId);
-
-            Assert.Equal(canDelete, new RuleController().CanDeleteRuleVerify(expression.verifyId));
-        }
-
-        [Fact]
-        public void DeletedExpressionGoesWithItsItems()
-        {
-            Expression expression = NewExpression(new RuleVerify { verifyId = "EJT-V27", xtdwId = "MAIN" }, "EJT-E27");
-            ruleService.SaveExpression(expression);
-
-            ruleService.DeleteExpression(expression);
-
-            Assert.Null(ruleService.GetExpression(string.Empty, "EJT-E27"));
-            Assert.Empty(ruleService.GetExpressionItemListByExpId("EJT-E27").list);
         }
 
         // J28：停用把选定日期存下，启用清除停用

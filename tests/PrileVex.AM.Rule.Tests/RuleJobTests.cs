@@ -141,7 +141,7 @@ namespace PrileVex.AM.Rule.Tests
             }
         }
 
-        // J6：方法被项目引用时不能删除（删除按钮和删除前检查都靠它）
+        // J6/J15/J27：方法被项目引用时不能删除，其表达式也不能删除（删除按钮和删除前检查都靠它）
         [Theory]
         [InlineData("V009", false)]
         [InlineData("V001", true)]

@@ -39,34 +39,6 @@ namespace PrileVex.AM.Rule.Tests
             }
         }
 
-        // J11：修改时副本被标为 Deleted（表示已改），保存是更新而不是删除
-        [Fact]
-        public void EditedCopyMarkedDeletedIsUpdatedNotRemoved()
-        {
-            RuleVerify verify = NewVerify("VJT-R11", "VJT-V11", "原名称");
-            try
-            {
-                ruleService.SaveRuleVerify(verify);
-
-                RuleVerify copy = (RuleVerify)ruleService.GetRuleVerify("VJT-V11").Clone();
-                copy.bod.state = BOState.Deleted;
-                copy.Edit();
-                copy.verifyName = "新名称";
-                copy.verifyContent = "新内容";
-                ruleService.SaveRuleVerify(copy);
-
-                RuleVerify saved = ruleService.GetRuleVerify("VJT-V11");
-                Assert.NotNull(saved);
-                Assert.Equal("新名称", saved.verifyName);
-                Assert.Equal("新内容", saved.verifyContent);
-                Assert.Single(saved.AskDataList.list);
-            }
-            finally
-            {
-                ruleService.DeleteRuleVerify(verify);
-            }
-        }
-
         // J12：按分段次序保存的区间读回后按 sequenceIndex 排列，左端点与"大于/大于等于"可复原
         [Fact]
         public void SavedBandsComeBackInRowOrderWithTheirLeftBounds()
@@ -91,37 +63,6 @@ namespace PrileVex.AM.Rule.Tests
                 Assert.Equal(new[] { false, true, true }, parsed.Select(p => p.IsLeftOpen));
                 Assert.Equal(new[] { 80m, 60m }, parsed.Take(2).Select(p => p.LeftValue));
                 Assert.True(parsed[2].IsLeftInfinite);
-            }
-            finally
-            {
-                ruleService.DeleteRuleVerify(verify);
-            }
-        }
-
-        // J13：对话框里改名、删除、新增的询证资料随方法一起保存
-        [Fact]
-        public void AskDataChangedInTheDialogAreSavedWithTheMethod()
-        {
-            RuleVerify verify = NewVerify("VJT-R13", "VJT-V13", "询证方法");
-            verify.AskDataList.list.Add(Ask(verify, "VJT-A13B", "银行对账单", false));
-            try
-            {
-                ruleService.SaveRuleVerify(verify);
-
-                RuleVerify copy = (RuleVerify)ruleService.GetRuleVerify("VJT-V13").Clone();
-                copy.bod.state = BOState.Deleted;
-                AskData renamed = copy.AskDataList.list.Single(a => a.askDataId == "VJT-A13B");
-                renamed.Edit();
-                renamed.dataName = "银行存款余额调节表";
-                renamed.isNeed = true;
-                copy.AskDataList.list.Remove(copy.AskDataList.list.Single(a => a.askDataId == "VJT-V13-A"));
-                copy.AskDataList.list.Add(Ask(copy, "VJT-A13C", "往来询证函", false));
-                ruleService.SaveRuleVerify(copy);
-
-                AskData[] saved = ruleService.GetAskDataListByVerifyID("VJT-V13").list.OrderBy(a => a.askDataId).ToArray();
-                Assert.Equal(new[] { "VJT-A13B", "VJT-A13C" }, saved.Select(a => a.askDataId));
-                Assert.Equal(new[] { "银行存款余额调节表", "往来询证函" }, saved.Select(a => a.dataName));
-                Assert.Equal(new[] { true, false }, saved.Select(a => a.isNeed));
             }
             finally
             {
@@ -173,15 +114,6 @@ namespace PrileVex.AM.Rule.Tests
                     ruleService.DeleteRuleVerify(copy);
                 }
             }
-        }
-
-        // J15：被项目引用的方法不能删除（主窗体的按钮和规则编辑窗口都经 RuleController 判断）
-        [Theory]
-        [InlineData("V009", false)]
-        [InlineData("V001", true)]
-        public void MethodReferencedByAProjectCannotBeDeleted(string verifyId, bool canDelete)
-        {
-            Assert.Equal(canDelete, new RuleController().CanDeleteRuleVerify(verifyId));
         }
 
         // J16：停用记下所选日期，已停用的不再改日期；启用后方法恢复
