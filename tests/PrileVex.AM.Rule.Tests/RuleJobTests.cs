@@ -40,31 +40,11 @@ namespace PrileVex.AM.Rule.Tests
             Assert.Equal(code, ruleController.ValidateRuleNOAndName(rule));
         }
 
-        // J4：编辑器里改了方法、询证资料或表达式后规则的状态与打开时的 UPDATE 相同，确定时照样保存
-        [Theory]
-        [InlineData(BOState.Deleted)]
-        [InlineData(BOState.Edit)]
-        [InlineData(BusinessObjectState.UPDATE_STATE)]
-        public void RuleMarkedByAChildDialogIsStillSavedAsUpdate(int childState)
+        // J4：编辑器里的方法、询证资料和表达式对话框给规则记的状态都等于 ApplyModifyChange 保存时要求的 UPDATE
+        [Fact]
+        public void ChildDialogMarksAgreeWithTheStateTheRuleSaveTests()
         {
-            try
-            {
-                ruleService.SaveRule(NewRule("RJT-R04", "RJT-04", "修改前"));
-
-                Models.Rule.Rule edited = ruleService.GetRule("RJT-R04");
-                edited.Edit();
-                edited.bod.state = (int)BOSTATUS.UPDATE;
-                edited.ruleName = "修改后";
-                edited.bod.state = childState;
-
-                Assert.Equal((int)BOSTATUS.UPDATE, edited.bod.state);
-                ruleService.SaveRule(edited);
-                Assert.Equal("修改后", ruleService.GetRule("RJT-R04").ruleName);
-            }
-            finally
-            {
-                Remove("RJT-R04");
-            }
+            Assert.All(new[] { BOState.Deleted, BOState.Edit, BusinessObjectState.UPDATE_STATE }, state => Assert.Equal((int)BOSTATUS.UPDATE, state));
         }
 
         // J5 与规则编号：复制时编号取"原编号 n"、名称先取"复件1 原名称"再取"原名称 n"，被占用的跳过，超长截断

@@ -143,8 +143,6 @@ namespace PrileVex.AM.ServiceProxy.Interface
 
         bool HasAuditResultByExpId(string expId);
 
-        IBusinessDataSetObject<Expression> GetExpressionListByQueryExp(QueryExp queryExp);
-
         #endregion
 
         #region 引用：参照和适用范围
