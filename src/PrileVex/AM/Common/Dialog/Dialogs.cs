@@ -11,7 +11,7 @@ namespace PrileVex.AM.Common.Dialog
     public static class Dialogs
     {
         /// <summary>
-        /// 以模式窗口显示内容；size 为空时窗口随内容大小
+        /// 以模式窗口显示内容；size 为空时窗口随内容大小，否则为窗口的最小大小
         /// </summary>
         public static void ShowModelDialog(FrameworkElement content, string title, EventHandler<WindowClosedEventArgs> closed = null, Window owner = null, Size size = default)
         {
@@ -24,8 +24,11 @@ namespace PrileVex.AM.Common.Dialog
             };
             if (size != default(Size))
             {
-                window.Width = size.Width;
-                window.Height = size.Height;
+                // 窗口不小于内容：内容声明的宽高，未声明宽度时取测得的宽度，另加窗口边框
+                Thickness frame = SystemParameters.WindowResizeBorderThickness;
+                content.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                window.Width = Math.Max(size.Width, content.DesiredSize.Width + frame.Left + frame.Right);
+                window.Height = Math.Max(size.Height, (double.IsNaN(content.Height) ? 0 : content.Height) + SystemParameters.WindowCaptionHeight + frame.Top + frame.Bottom);
             }
             if (closed != null)
             {
