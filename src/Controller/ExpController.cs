@@ -457,15 +457,15 @@ namespace PrileVex.AM.Rule.Controller
             ViewModel.CurrentEditExpression = expression;
             ViewModel.CurrentEditExpression.Edit();
             // tmpState keeps the state that UpdateFileQueryExpression restores on save. In the
-            // rule editor it is the final state from StateManager, and the expression is held at
-            // UPDATE_STATE while the dialog is open.
+            // rule editor it is the final state from StateManager. In both cases the expression
+            // is held at UPDATE_STATE while the dialog is open.
             tmpState = 1;
             if (!modifyInMainForm)
             {
                 ViewModel.CurrentTreeNodeRuleVerify = ViewModel.CurrentEditRuleVerify;
                 tmpState = StateManager.GetFinalState(ViewModel.CurrentEditRuleVerify, ViewModel.CurrentEditExpression);
-                ViewModel.CurrentEditExpression.bod.state = BusinessObjectState.UPDATE_STATE;
             }
+            ViewModel.CurrentEditExpression.bod.state = BusinessObjectState.UPDATE_STATE;
         }
 
         /// <summary>

@@ -317,8 +317,9 @@ namespace PrileVex.AM.Rule.Controller
             }
             ViewModel.CurrentEditRule = rule;
             // Edit() must come before the state is set to UPDATE so that Cancel can restore the
-            // values the rule had before editing.
+            // values the rule and its verify list had before editing.
             ViewModel.CurrentEditRule.Edit();
+            ViewModel.CurrentEditRule.ruleVerifyList.Edit();
             ViewModel.CurrentEditRule.bod.state = (int)BOSTATUS.UPDATE;
 
             ViewModel.VerifyList = rule.ruleVerifyList;
@@ -382,8 +383,11 @@ namespace PrileVex.AM.Rule.Controller
                 else
                 {
                     // A cancelled dialog rolls back the edits started by Edit() on the current
-                    // rule.
+                    // rule and its verify list. However the window was closed, the context goes
+                    // back to this data center, as 关闭 does.
+                    ViewModel.CurrentEditRule.ruleVerifyList.CancelUpdate();
                     ViewModel.CurrentEditRule.CancelUpdate();
+                    SystemContextProxy.Instance.RevertContext();
                 }
             }, size: size);
         }

@@ -1106,12 +1106,14 @@ namespace PrileVex.AM.Rule.View
         private void RefreshConMatchBind()
         {
             // Unchecking each row fires its handler, which sets both combos to -1 and disables
-            // them. The formula list is cleared as well, because its items name fields of the list
-            // that was just replaced.
+            // them; the combos then offer the fields of the lists now picked. The formula list is
+            // cleared as well, because its items name fields of the list that was just replaced.
             for (int i = 1; i < 7; i++)
             {
                 CheckBox curChkChild = FindControlByName("chkBox" + i) as CheckBox;
                 curChkChild.IsChecked = false;
+                (FindControlByName("cmbBase" + i) as RadComboBox).ItemsSource = ViewModel.CurListCheckQueryExp.conditionMatch.listBaseBind.list;
+                (FindControlByName("cmbOther" + i) as RadComboBox).ItemsSource = ViewModel.CurListCheckQueryExp.conditionMatch.listOtherBind.list;
             }
             ViewModel.CurListCheckQueryExp.checkConditionList.list.Clear();
         }

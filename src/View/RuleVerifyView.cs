@@ -266,9 +266,11 @@ namespace PrileVex.AM.Rule.View
                 return;
             }
 
-            // A rule still in New stays New, so it is inserted when the rule is saved.
-            if (ViewModel.CurrentEditRule.bod.state != RIA.Base.BO.BOState.New)
+            Boolean isUnNewSaveRule = ViewModel.CurrentTreeNodeInfo.nodeData is PrileVex.AM.Models.Rule.Rule;
+            if (!isUnNewSaveRule && ViewModel.CurrentEditRule.bod.state != RIA.Base.BO.BOState.New)
+            {
                 ViewModel.CurrentEditRule.bod.state = RIA.Base.BO.BOState.Edit;
+            }
             verifyController.DeleteAskData(ViewModel.CurrentEditRuleVerify, gridInfo.SelectedItem as AskData);
         }
 
@@ -638,8 +640,8 @@ namespace PrileVex.AM.Rule.View
         /// <summary>
         /// Builds one VerifyValueSign per shown icon, top row first, and gives each one a new id
         /// and a sequenceIndex starting at 1. The left bound of each partition comes from its own
-        /// row. The right bound is the left bound of the row above, with the opposite open or
-        /// closed flag, so the ranges join without a gap. For example, rows set to "&gt;=" 80 and
+        /// row. The right bound is the left bound of the row above, with the opposite of that
+        /// bound's open or closed flag, so the ranges join without a gap. For example, rows set to "&gt;=" 80 and
         /// "&gt;=" 60 give [80,+∞) and [60,80).
         /// </summary>
         BusinessDataSetObject<VerifyValueSign> GetPartitionInfo()
@@ -696,7 +698,7 @@ namespace PrileVex.AM.Rule.View
                     partition.RightValue = prevPartition.LeftValue;
                     // The bound shared with the row above is closed on one side only. That keeps a
                     // value from falling into two partitions.
-                    partition.IsRightOpen = !partition.IsLeftOpen;
+                    partition.IsRightOpen = !prevPartition.IsLeftOpen;
                     partition.IsRightInfinite = false;
                 }
                 verifyValueSign.valueRange = partition.ToString();
@@ -747,9 +749,8 @@ namespace PrileVex.AM.Rule.View
                         }
 
                         Double currValue = (Double)txtValue.Value.Value;
-                        // The order check skips the first row and the last shown row. Only rows in
-                        // between must be no greater than the row above.
-                        if (i > 1 && i < partitionIconStyle.IconCount && currValue > prevValue)
+                        // Every row after the first must be no greater than the row above.
+                        if (i > 1 && currValue > prevValue)
                         {
                             Dialogs.Prompt("分段值要求从大到小设置。");
                             txtValue.Focus();

@@ -141,6 +141,13 @@ namespace PrileVex.AM.Rule.View
                 RuleCatalog catalog = (this.tvAudit.SelectedItem as TreeNodeInfo).nodeData as RuleCatalog;
                 this.ruleController.AddRule(catalog, delegate
                 {
+                    // A rule saved into another category is not in this grid, so the whole screen
+                    // is rebuilt instead.
+                    if (catalog.catalogId != ViewModel.CurrentEditRule.ruleCatalogId)
+                    {
+                        this.RefreshMain();
+                        return;
+                    }
                     // After a rule is added, the list for the current category is reloaded and the
                     // grid rebound so the new row appears.
                     ruleController.LoadRuleList(ViewModel.CurrentTreeNodeCatalog.catalogId);
@@ -766,7 +773,8 @@ namespace PrileVex.AM.Rule.View
         }
 
         /// <summary>
-        /// Rules are sent down one at a time after a single confirmation.
+        /// Rules are sent down one at a time after a single confirmation. The grid is then rebound,
+        /// so each row reloads its verification methods from the server.
         /// </summary>
         private void DownRule()
         {
@@ -781,6 +789,7 @@ namespace PrileVex.AM.Rule.View
                                                  this.ruleController.DownRule(rule);
                                              }
                                              this.SetButtonState(this.gridRule);
+                                             this.gridRule.Rebind();
                                          }
                                      });
         }
@@ -1572,13 +1581,13 @@ namespace PrileVex.AM.Rule.View
                 {
                     if (viewBatchDown.IsClickOk)
                     {
-                        // After a batch send-down, the tree source is cleared and set again so it
-                        // rebinds, then the first category with rules is located.
+                        // After a batch send-down, the data context is cleared and set again so the
+                        // tree rebinds, then the first category with rules is located.
                         ruleController.LoadBusinessObject(null);
                         Dispatcher.BeginInvoke(delegate
                         {
-                            tvAudit.ItemsSource = null;
-                            tvAudit.ItemsSource = ViewModel.TreeNodeInfoList.list;
+                            this.DataContext = null;
+                            this.DataContext = ViewModel;
                             this.Dispatcher.BeginInvoke(delegate
                             {
                                 RadTreeViewItem currentTemp = this.tvAudit.ItemContainerGenerator.ContainerFromIndex(0) as RadTreeViewItem;
@@ -1601,8 +1610,8 @@ namespace PrileVex.AM.Rule.View
                         ruleController.LoadBusinessObject(null);
                         Dispatcher.BeginInvoke(delegate
                         {
-                            tvAudit.ItemsSource = null;
-                            tvAudit.ItemsSource = ViewModel.TreeNodeInfoList.list;
+                            this.DataContext = null;
+                            this.DataContext = ViewModel;
                             this.Dispatcher.BeginInvoke(delegate
                             {
                                 RadTreeViewItem currentTemp = this.tvAudit.ItemContainerGenerator.ContainerFromIndex(0) as RadTreeViewItem;

@@ -325,8 +325,8 @@ namespace PrileVex.AM.Rule.View
         /// <returns></returns>
         private bool CheckInput()
         {
-            // Only a null list stops the import; an empty selection still passes.
-            if (this.ruleController.ViewModel.CurDataCenterRuleList == null || this.ruleController.ViewModel.CurDataCenterRuleList.list == null)
+            // With no rule ticked there is nothing to import.
+            if (this.ruleController.ViewModel.CurDataCenterRuleList == null || this.ruleController.ViewModel.CurDataCenterRuleList.list == null || this.ruleController.ViewModel.CurDataCenterRuleList.list.Count == 0)
             {
                 Dialogs.Prompt("请选择要引用的规则!", null);
                 return false;
