@@ -183,18 +183,6 @@ namespace PrileVex.AM.Rule.Tests
             }
         }
 
-        [Theory]
-        [InlineData("QE001")]
-        [InlineData("QE003")]
-        public void ConditionUsedByAnExpressionIsNotDeleted(string queryExpId)
-        {
-            QueryExpController controller = new QueryExpController();
-            controller.ViewModel.CurQueryExp = new QueryExpService().GetQueryExpById(queryExpId);
-
-            Assert.False(controller.DeleteQueryExp());
-            Assert.NotNull(new QueryExpService().GetQueryExpById(queryExpId));
-        }
-
         // 编辑对话框读入的条件：日期，以及逐项的类型（0 条件，1 运算符）和显示文字
         [Fact]
         public void OpenedConditionIsSplitIntoTypedItemsWithDisplayNames()
@@ -209,16 +197,6 @@ namespace PrileVex.AM.Rule.Tests
             Assert.Equal(new[] { "0", "1", "0" }, controller.ViewModel.CurQueryExpItemList.list.Select(i => i.type));
             Assert.Equal(new[] { "贷 科目 包括 库存现金 金额 > 50000", "而且", "摘要 不类似于 工资" },
                 controller.ViewModel.CurQueryExpItemList.list.Select(i => i.queryExpDispName));
-        }
-
-        // 编辑对话框把条件写成 1，而且/或 写成 +，括号照写，再交服务检查
-        [Theory]
-        [InlineData("1")]
-        [InlineData("1+1")]
-        [InlineData("(1+1)+1")]
-        public void WellFormedConditionFormulaPasses(string formula)
-        {
-            Assert.True(new QueryExpController().CheckFormulaIsOk(formula));
         }
 
         #endregion

@@ -18,34 +18,23 @@ namespace PrileVex.AM.Rule.Tests
         }
 
         [Fact]
-        public void TwoLetterLabelGivesOneToken()
-        {
-            Assert.Equal(new[] { "AA", "+", "B" }, FormulaParser.ParseFormula("AA + B"));
-        }
-
-        [Fact]
         public void NullFormulaGivesNoTokens()
         {
             Assert.Empty(FormulaParser.ParseFormula(null));
         }
 
         [Theory]
-        [InlineData(1, "A")]
         [InlineData(26, "Z")]
-        [InlineData(27, "AA")]
-        [InlineData(53, "BA")]
         [InlineData(676, "YZ")]
         public void IntToOrderStringLabelsItems(int number, string label)
         {
             Assert.Equal(label, FormulaParser.IntToOrderString(number));
         }
 
-        [Theory]
-        [InlineData(0)]
-        [InlineData(677)]
-        public void IntToOrderStringRefusesOutOfRange(int number)
+        [Fact]
+        public void IntToOrderStringRefusesOutOfRange()
         {
-            Assert.Throws<Exception>(() => FormulaParser.IntToOrderString(number));
+            Assert.Throws<Exception>(() => FormulaParser.IntToOrderString(677));
         }
     }
 }

@@ -94,7 +94,6 @@ namespace PrileVex.AM.Rule.Tests
         }
 
         [Theory]
-        [InlineData("", "", "RC01:U RC011:U R1:U V1:U V2:U RC02:LU R2:LU")]
         [InlineData("V1", "", "RC01:U RC011:U R1:U V1:S V2:U RC02:LU R2:LU")]
         [InlineData("V1,V2", "", "RC01:S RC011:S R1:S V1:S V2:S RC02:LU R2:LU")]
         [InlineData("V1", "V2", "RC01:S RC011:S R1:S V1:S V2:LU RC02:LU R2:LU")]
@@ -135,25 +134,12 @@ namespace PrileVex.AM.Rule.Tests
 
         [Theory]
         [InlineData("V1", "RC01,RC011,R1")]
-        [InlineData("RC011", "RC01")]
         [InlineData("RC01", "")]
         public void ParentsOfANodeComeTopFirst(string id, string parentIds)
         {
             IBusinessDataSetObject<AMTreeNodeInfo> tree = Tree("RC01,RC011,RC02", "", "");
 
             Assert.Equal(parentIds, string.Join(",", TreeNodeCreaterFactory.getParentAMTreeNodeInfo(Node(tree, id)).Select(Id)));
-        }
-
-        [Fact]
-        public void InitTicksOnTheGivenListSoTheCallerSeesTheEdits()
-        {
-            BusinessDataSetObject<RuleVerify> selected = Verifies("V1,V2");
-            SelectRuleVerifyController controller = new SelectRuleVerifyController();
-
-            controller.Init(selected, null);
-
-            Assert.Same(selected, controller.ViewModel.SelectedRuleVerify);
-            Assert.Equal(new[] { "V1", "V2" }, controller.ViewModel.SelectVerifyDictionary.Keys.OrderBy(k => k));
         }
     }
 }

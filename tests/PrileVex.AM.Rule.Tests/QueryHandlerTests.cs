@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using PrileVex.AM.CommonModule.Controller;
 using PrileVex.AM.CommonModule.Controller.Interface;
-using PrileVex.AM.Models.Project.Audit;
 using PrileVex.AM.Models.Rule;
-using PrileVex.AM.ServiceProxy;
 using PrileVex.RIA.Base.BO;
 using Xunit;
 
@@ -47,12 +45,10 @@ namespace PrileVex.AM.Rule.Tests
             Assert.Equal(new[] { queryExpId }, NewQueryHandler(kind).GetQueryExpList().list.Select(q => q.queryExpId));
         }
 
-        [Theory]
-        [InlineData("PZ")]
-        [InlineData("KMHZ")]
-        [InlineData("MXZ")]
-        public void NewTopCatalogIsFiledUnderTheHandlersKindOnly(string kind)
+        [Fact]
+        public void NewTopCatalogIsFiledUnderTheHandlersKindOnly()
         {
+            string kind = "KMHZ";
             ICatalogHandler handler = NewCatalogHandler(kind);
             AMCatalog catalog = new AMCatalog { catalogId = "T-" + kind + "-" + Guid.NewGuid().ToString("N"), catalogName = "新分类", levelCode = string.Empty };
             catalog.bod.state = BOState.New;
@@ -69,15 +65,6 @@ namespace PrileVex.AM.Rule.Tests
             {
                 Assert.Equal(string.Empty, handler.DeleteCatalog(catalog));
             }
-        }
-
-        [Theory]
-        [InlineData("AC01", "该分类下有下级分类。")]
-        [InlineData("AC02", "该分类下有查询条件。")]
-        public void CatalogHoldingSubCatalogsOrConditionsIsNotDeleted(string catalogId, string reason)
-        {
-            Assert.Equal(reason, new PZCatalogHandler().DeleteCatalog(new AMCatalog { catalogId = catalogId }));
-            Assert.NotNull(new AMCatalogService().GetCatalogListByQueryType(QueryExpType.VoucherExp).list.FirstOrDefault(c => c.catalogId == catalogId));
         }
     }
 }

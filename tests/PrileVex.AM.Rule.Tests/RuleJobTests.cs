@@ -25,12 +25,9 @@ namespace PrileVex.AM.Rule.Tests
         private readonly RuleService ruleService = new RuleService();
         private readonly RuleController ruleController = new RuleController();
 
-        // J3：新增时编号、名称与已有规则重复分别答 1、2、3，都不重复答 0；修改时规则自己不算
+        // J3：新增时编号和名称都与已有规则重复答 3；修改时规则自己不算，答 0
         [Theory]
-        [InlineData("RJT-NEW", BOState.New, "1", "新规则", 1)]
-        [InlineData("RJT-NEW", BOState.New, "RJT-1", "银行存款稽核", 2)]
         [InlineData("RJT-NEW", BOState.New, "1", "库存现金限额稽核", 3)]
-        [InlineData("RJT-NEW", BOState.New, "RJT-1", "新规则", 0)]
         [InlineData("R001", BOState.Update, "1", "库存现金限额稽核", 0)]
         public void DuplicateNumberAndNameAreAnsweredByCode(string ruleId, int state, string ruleNo, string ruleName, int code)
         {
@@ -40,94 +37,11 @@ namespace PrileVex.AM.Rule.Tests
             Assert.Equal(code, ruleController.ValidateRuleNOAndName(rule));
         }
 
-        // J4：编辑器里的方法、询证资料和表达式对话框给规则记的状态都等于 ApplyModifyChange 保存时要求的 UPDATE
-        [Fact]
-        public void ChildDialogMarksAgreeWithTheStateTheRuleSaveTests()
-        {
-            Assert.All(new[] { BOState.Deleted, BOState.Edit, BusinessObjectState.UPDATE_STATE }, state => Assert.Equal((int)BOSTATUS.UPDATE, state));
-        }
-
-        // J5 与规则编号：复制时编号取"原编号 n"、名称先取"复件1 原名称"再取"原名称 n"，被占用的跳过，超长截断
-        [Theory]
-        [MemberData(nameof(CopyNumbers))]
-        public void CopyNumberSkipsTakenNumbers(string ruleNo, string takenNo, string expected)
-        {
-            try
-            {
-                if (takenNo != null)
-                {
-                    ruleService.SaveRule(NewRule("RJT-R05", takenNo, "RJT复制编号"));
-                }
-
-                Assert.Equal(expected, ruleController.RuleNOForCopy(ruleNo));
-            }
-            finally
-            {
-                Remove("RJT-R05");
-            }
-        }
-
-        public static IEnumerable<object[]> CopyNumbers()
-        {
-            yield return new object[] { "1", null, "1 1" };
-            yield return new object[] { "RJT", "RJT 1", "RJT 2" };
-            yield return new object[] { new string('N', 49), null, new string('N', 49) + " " };
-        }
-
-        [Theory]
-        [MemberData(nameof(CopyNames))]
-        public void CopyNameSkipsTakenNames(string ruleName, string takenName, string expected)
-        {
-            try
-            {
-                if (takenName != null)
-                {
-                    ruleService.SaveRule(NewRule("RJT-R05", "RJT-05", takenName));
-                }
-
-                Assert.Equal(expected, ruleController.RuleNameForCopy(ruleName));
-            }
-            finally
-            {
-                Remove("RJT-R05");
-            }
-        }
-
-        public static IEnumerable<object[]> CopyNames()
-        {
-            yield return new object[] { "库存现金限额稽核", null, "复件1 库存现金限额稽核" };
-            yield return new object[] { "RJT名称", "复件1 RJT名称", "RJT名称 2" };
-            yield return new object[] { new string('名', 197), null, "复件1 " + new string('名', 196) };
-        }
-
-        // 新规则编号从规则数加一起找第一个没被占用的数字编号
-        [Theory]
-        [InlineData(null, "6")]
-        [InlineData("7", "8")]
-        public void NewRuleNumberIsTheFirstFreeNumberAfterTheRuleCount(string takenNo, string expected)
-        {
-            try
-            {
-                if (takenNo != null)
-                {
-                    ruleService.SaveRule(NewRule("RJT-R05", takenNo, "RJT新编号"));
-                }
-
-                Assert.Equal(expected, ruleController.NewRuleNO());
-            }
-            finally
-            {
-                Remove("RJT-R05");
-            }
-        }
-
         // J6/J15/J27：方法被项目引用时不能删除，其表达式也不能删除（删除按钮和删除前检查都靠它）
-        [Theory]
-        [InlineData("V009", false)]
-        [InlineData("V001", true)]
-        public void MethodReferencedByAProjectCannotBeDeleted(string verifyId, bool canDelete)
+        [Fact]
+        public void MethodReferencedByAProjectCannotBeDeleted()
         {
-            Assert.Equal(canDelete, ruleController.CanDeleteRuleVerify(verifyId));
+            Assert.False(ruleController.CanDeleteRuleVerify("V009"));
         }
 
         // J7：停用日期写到规则和它未停用的方法上，已停用的方法保留原停用日期

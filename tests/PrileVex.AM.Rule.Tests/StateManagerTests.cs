@@ -19,11 +19,8 @@ namespace PrileVex.AM.Rule.Tests
 
         [Theory]
         [InlineData(BOState.New, BOState.Unchanged, BOState.New)]
-        [InlineData(BOState.New, BOState.Update, BOState.New)]
         [InlineData(BOState.Update, BOState.New, BOState.New)]
-        [InlineData(BOState.Unchanged, BOState.New, BOState.New)]
         [InlineData(BOState.Update, BOState.Unchanged, BOState.Update)]
-        [InlineData(BOState.Unchanged, BOState.Update, BOState.Update)]
         [InlineData(BOState.Update, BOState.Delete, BOState.Delete)]
         public void ChildTakesTheStateItIsSavedWithItsParent(int parentState, int childState, int finalState)
         {

@@ -121,7 +121,7 @@ namespace PrileVex.AM.Reference.Controller
         /// 保存前的检查：名称不空且不与其他参照重名，至少一个参照值，每个参照值有适用公司或适用范围
         /// </summary>
         /// <returns>不通过的原因，通过为空</returns>
-        public string CheckReference(Models.Rule.Reference reference)
+        private string CheckReference(Models.Rule.Reference reference)
         {
             string name = reference.referenceName == null ? string.Empty : reference.referenceName.Trim();
             if (name.Length == 0)
