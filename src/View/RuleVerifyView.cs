@@ -641,8 +641,8 @@ namespace PrileVex.AM.Rule.View
         /// Builds one VerifyValueSign per shown icon, top row first, and gives each one a new id
         /// and a sequenceIndex starting at 1. The left bound of each partition comes from its own
         /// row. The right bound is the left bound of the row above, with the opposite of that
-        /// bound's open or closed flag, so the ranges join without a gap. For example, rows set to "&gt;=" 80 and
-        /// "&gt;=" 60 give [80,+∞) and [60,80).
+        /// bound's open or closed flag, so the ranges join without a gap. For example, rows set to
+        /// "&gt;=" 80 and "&gt;=" 60 give [80,+∞) and [60,80).
         /// </summary>
         BusinessDataSetObject<VerifyValueSign> GetPartitionInfo()
         {
