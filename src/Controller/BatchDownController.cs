@@ -265,7 +265,7 @@ namespace PrileVex.AM.Rule.Controller
             bool setFlag = true;
             foreach (TreeNodeInfo node in nodParent.childNodeList.list)
             {
-                if (node.SelectState == SelectStateType.selected || node.SelectState == SelectStateType.disable)
+                if (node.SelectState == SelectStateType.selected)
                 {
                     setFlag = false;
                     break;
@@ -273,7 +273,7 @@ namespace PrileVex.AM.Rule.Controller
             }
             // An expression parent is unticked as soon as one child is unticked, even while other
             // children stay ticked; any other parent is unticked only when none of its children is
-            // selected or disabled.
+            // selected.
             if (nodParent.nodeData is Expression || setFlag)
             {
                 // Only a selected parent is changed, so disabled and unKnown parents keep their

@@ -210,6 +210,7 @@ namespace PrileVex.AM.Rule.Controller
             else
             {
                 this.addRuleComplete = completeEvent;
+                this.freshGridComplete = completeEvent;
                 this.ModifyRule(rule, 1);
             }
         }
@@ -1806,8 +1807,9 @@ namespace PrileVex.AM.Rule.Controller
                     item.expId = exp.expId;
                     if (item.ratioFetch != null)
                     {
-                        // Only the fetch id changes here. item.fetchId is not updated to match.
                         item.ratioFetch.fetchId = GuidMaker.NewGuid();
+                        item.ratioFetch.bod.state = (int)BOSTATUS.NEW;
+                        item.fetchId = item.ratioFetch.fetchId;
                     }
                 }
             }

@@ -214,14 +214,14 @@ namespace PrileVex.AM.Rule.Controller
             bool setFlag = true;
             foreach (TreeNodeInfo node in nodParent.childNodeList.list)
             {
-                if (node.SelectState == SelectStateType.selected || node.SelectState == SelectStateType.disable)
+                if (node.SelectState == SelectStateType.selected)
                 {
                     setFlag = false;
                     break;
                 }
             }
             // Unlike the download screen, no node type is treated differently here: a parent is
-            // unticked only when none of its children is selected or disabled.
+            // unticked only when none of its children is selected.
             if (setFlag)
             {
                 // Only a selected parent is changed, so the upward walk stops at the first parent

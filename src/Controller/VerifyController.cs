@@ -381,9 +381,11 @@ namespace PrileVex.AM.Rule.Controller
                     item.expId = exp.expId;
                     if (item.ratioFetch != null)
                     {
-                        // A ratioFetch under an item also gets a new id when there is one; null is
-                        // skipped.
+                        // A ratioFetch under an item also gets a new id and the New state when
+                        // there is one, and the item points to it; null is skipped.
                         item.ratioFetch.fetchId = Guid.GuidMaker.NewGuid();
+                        item.ratioFetch.bod.state = BOState.New;
+                        item.fetchId = item.ratioFetch.fetchId;
                     }
                 }
                 ListCheckNewValue(theRuleVerify, exp, tempexpId);

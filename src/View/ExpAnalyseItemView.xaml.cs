@@ -97,9 +97,6 @@ namespace PrileVex.AM.Rule.View
 
         private void BtnOk_Click(object sender, RoutedEventArgs e)
         {
-            // Set before validation, so it stays true even when the name is empty or the formula
-            // check fails and the window stays open.
-            this.IsClickOk = true;
             if (this.txtExpAnalyseItemName.Text.Trim().Length <= 0)
             {
                 Dialogs.Prompt("请输入显示名称。");
@@ -119,6 +116,7 @@ namespace PrileVex.AM.Rule.View
                 this.ViewModel.CurrentExpAnalyseItem.enExp = enExp;
                 // Called after both formulas are assigned.
                 this.ViewModel.CurrentExpAnalyseItem.MergeChangeLog();
+                this.IsClickOk = true;
                 ((RadWindow)this.Parent).Close();
             }
         }
@@ -173,10 +171,9 @@ namespace PrileVex.AM.Rule.View
 
         private void LstExpAnalyseItemMember_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Both delete buttons depend on there being a selection, not on the list being
-            // non-empty.
+            // Delete needs a selection; delete all only needs the list to be non-empty.
             this.btnDeleteOne.IsEnabled = this.lstExpAnalyseItemMember.SelectedItems.Count > 0;
-            this.btnDeleteAll.IsEnabled = this.lstExpAnalyseItemMember.SelectedItems.Count > 0;
+            this.btnDeleteAll.IsEnabled = this.lstExpAnalyseItemMember.Items.Count > 0;
 
             if (this.lstExpAnalyseItemMember.SelectedItem == null)
             {

@@ -375,15 +375,15 @@ namespace PrileVex.AM.Rule.View
             {
                 //更新状态
                 int currentState = curExp.bod.state;
-                // others starts as a copy built from tempExpList, and the loop then appends to it,
-                // so the same expression can appear in it more than once.
+                // others starts empty, with only tempExpList's list settings, and the loop fills it,
+                // so each expression appears in it at most once.
                 IBusinessDataSetObject<Expression> others = new BusinessDataSetObject<Expression>(tempExpList);
                 foreach (Expression exp in tempExpList.list)
                 {
                     // The condition parses as state 4 OR (state 8 AND a different expId), because
-                    // && binds tighter than ||. With state 4 every expression, including the
-                    // current one, is copied into others; with state 8 the current expression is
-                    // left out so it is not checked against itself.
+                    // && binds tighter than ||. With state 4 every expression is copied into others,
+                    // as a new expression is not in the list yet; with state 8 the current
+                    // expression is left out so it is not checked against itself.
                     if (currentState == 4
                        || currentState == 8
                        && !exp.expId.Equals(curExp.expId))

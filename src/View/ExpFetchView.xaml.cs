@@ -175,14 +175,12 @@ namespace PrileVex.AM.Rule.View
 		/// <param name="e"></param>
 		private void BtnOk_Click(object sender, RoutedEventArgs e)
 		{
-			// The flag is set before validation, so it is already true even when the check fails
-			// and the window stays open.
-			this.IsClickOk = true;
 			if (this.controller.CheckFormulaIsOk())
 			{
 				// The change is applied and the window closed only after the expression passes the
 				// check. The parent must be a RadWindow for the cast to succeed.
 				this.controller.ApplyFormulaChange();
+				this.IsClickOk = true;
 				((RadWindow)this.Parent).Close();
 			}
 		}
@@ -216,9 +214,9 @@ namespace PrileVex.AM.Rule.View
 		/// <param name="e"></param>
 		private void LstExpItem_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			// Delete and Delete All are both enabled only while at least one item is selected.
+			// Delete is enabled while an item is selected, Delete All while the list has items.
 			this.btnDeleteOne.IsEnabled = this.lstExpItem.SelectedItems.Count > 0;
-			this.btnDeleteAll.IsEnabled = this.lstExpItem.SelectedItems.Count > 0;
+			this.btnDeleteAll.IsEnabled = this.lstExpItem.Items.Count > 0;
 			
 			if (this.lstExpItem.SelectedItem == null)
 			{
@@ -284,11 +282,11 @@ namespace PrileVex.AM.Rule.View
 				return;
 			}
 
-			// The display text puts a "." after the company and year but nothing between the month
+			// The display text puts a "." after the company and year and a space between the month
 			// and the indicator. For example, company "C1", year "Y", month "M" and indicator "R"
-			// give "C1.YMR" without a dot before R: "C1.Y.MR".
+			// give "C1.Y.M R".
 			this.selectedRatioFetch.chnExp = new StringBuilder().Append(tmpCompanyName).Append(".").Append(tmpYearString)
-				.Append(".").Append(tmpMonthString).Append(this.txtRatio.Text).ToString();
+				.Append(".").Append(tmpMonthString).Append(" ").Append(this.txtRatio.Text).ToString();
 
 			// The same RatioFetch instance from the constructor is passed on every add. Its fields
 			// are overwritten each click.
@@ -338,8 +336,8 @@ namespace PrileVex.AM.Rule.View
 		/// <param name="e"></param>
 		private void TxtConst_KeyDown(object sender, KeyEventArgs e)
 		{
-			// Only top-row digits, numpad digits, the numpad decimal key and the numpad subtract
-			// key are let through. Any other key is marked handled, so the TextBox ignores it.
+			// Only digits, the decimal point, minus, Backspace, Delete and the arrow keys are let
+			// through. Any other key is marked handled, so the TextBox ignores it.
 			List<Key> tmpKeys = new List<Key>();
 			tmpKeys.Add(Key.D0);
 			tmpKeys.Add(Key.D1);
@@ -363,6 +361,14 @@ namespace PrileVex.AM.Rule.View
 			tmpKeys.Add(Key.NumPad9);
 			tmpKeys.Add(Key.Decimal);
 			tmpKeys.Add(Key.Subtract);
+			tmpKeys.Add(Key.OemPeriod);
+			tmpKeys.Add(Key.OemMinus);
+			tmpKeys.Add(Key.Back);
+			tmpKeys.Add(Key.Delete);
+			tmpKeys.Add(Key.Left);
+			tmpKeys.Add(Key.Right);
+			tmpKeys.Add(Key.Up);
+			tmpKeys.Add(Key.Down);
 
 			if (tmpKeys.IndexOf(e.Key) < 0)
 			{

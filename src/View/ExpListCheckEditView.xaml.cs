@@ -1515,10 +1515,9 @@ namespace PrileVex.AM.Rule.View
 
         private void LstCheckCondition_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            // Delete-all follows the selection here, while LstCheckCondition_Loaded enables it
-            // whenever the list has items.
+            // Delete-one follows the selection, delete-all whether the list has items.
             this.btnDeleteOne.IsEnabled = this.lstCheckCondition.SelectedItems.Count > 0;
-            this.btnDeleteAll.IsEnabled = this.lstCheckCondition.SelectedItems.Count > 0;
+            this.btnDeleteAll.IsEnabled = this.lstCheckCondition.Items.Count > 0;
             if (this.lstCheckCondition.SelectedItem == null)
             {
                 this.btnMoveUp.IsEnabled = false;
@@ -1553,9 +1552,9 @@ namespace PrileVex.AM.Rule.View
 
         private void txtConst_KeyDown(object sender, KeyEventArgs e)
         {
-            // Only digit keys, numpad digits, minus and the decimal point pass through. Any other
-            // key is marked handled and not typed. Pasted text is not filtered here, which is why
-            // BtnAddConditionItem_Click parses it again.
+            // Only digit keys, numpad digits, minus, the decimal point, Backspace, Delete and the
+            // arrow keys pass through. Any other key is marked handled and not typed. Pasted text
+            // is not filtered here, which is why BtnAddConditionItem_Click parses it again.
             List<Key> lstValidKey = new List<Key>();
             lstValidKey.Add(Key.D0);
             lstValidKey.Add(Key.D1);
@@ -1579,6 +1578,14 @@ namespace PrileVex.AM.Rule.View
             lstValidKey.Add(Key.NumPad9);
             lstValidKey.Add(Key.Subtract);
             lstValidKey.Add(Key.Decimal);
+            lstValidKey.Add(Key.OemMinus);
+            lstValidKey.Add(Key.OemPeriod);
+            lstValidKey.Add(Key.Back);
+            lstValidKey.Add(Key.Delete);
+            lstValidKey.Add(Key.Left);
+            lstValidKey.Add(Key.Right);
+            lstValidKey.Add(Key.Up);
+            lstValidKey.Add(Key.Down);
 
             if (lstValidKey.IndexOf(e.Key) < 0)
             {

@@ -456,6 +456,11 @@ namespace PrileVex.AM.Rule.View
                         Dialogs.Alert("输入的格式不正确!");
                         return false;
                     }
+                    catch (OverflowException)
+                    {
+                        Dialogs.Alert("输入的金额超出范围!");
+                        return false;
+                    }
                     inputs[16] = this.operatorMap[(jeOperator.SelectedItem as ComboBoxItem).Tag as string];
                     inputs[17] = ((jeOperator.SelectedItem as ComboBoxItem).Content) as string;
                     inputs[18] = content;
@@ -997,14 +1002,15 @@ namespace PrileVex.AM.Rule.View
         }        
 }
 
-        private void jeContent_KeyUp(object sender, KeyEventArgs e)
+        private void jeContent_KeyDown(object sender, KeyEventArgs e)
         {
             List<Key> keys = new List<Key> { 
 Key.NumPad0,Key.NumPad1,Key.NumPad2,Key.NumPad3,Key.NumPad4,
 Key.NumPad5,Key.NumPad6,Key.NumPad7,Key.NumPad8,Key.NumPad9,
 Key.D0,Key.D1,Key.D2,Key.D3,Key.D4,Key.D5,Key.D6,Key.D7,Key.D8,Key.D9,
-Key.Decimal,Key.Subtract};
-            if (keys.IndexOf(e.Key) <0)
+Key.Decimal,Key.Subtract,Key.OemPeriod,Key.OemMinus,
+Key.Back,Key.Delete,Key.Left,Key.Right,Key.Home,Key.End,Key.Tab};
+            if (keys.IndexOf(e.Key) <0 && Keyboard.Modifiers != ModifierKeys.Control)
 
             { e.Handled = true; }        
         }       

@@ -32,7 +32,7 @@ namespace PrileVex.AM.Rule.View
     {
         private readonly IQueryExpController controller;
         private QueryExp selectedQueryExp = null;
-        private CatalogType curCatalogType; //当前查询类型
+        private CatalogType? curCatalogType; //当前查询类型
 
         /// <summary>
         /// 是否查看模式
@@ -45,9 +45,9 @@ namespace PrileVex.AM.Rule.View
             InitializeComponent();
             //注册刷新数据事件
             ViewActionInfrastructure e = AppServices.Instance.EventAggregator.GetEvent<ViewActionInfrastructure>();
-            // The last true keeps a strong reference to this handler, so the view stays subscribed
-            // and reloads on every Refresh for as long as the aggregator lives.
-            e.Subscribe(new Action<PrileVex.Portal.Interfaces.ViewAction.ActionStatus.Status>(this.ReLoadData), ThreadOption.PublisherThread, true, null);
+            // The last false holds this handler weakly, so the subscription does not keep a closed
+            // view alive.
+            e.Subscribe(new Action<PrileVex.Portal.Interfaces.ViewAction.ActionStatus.Status>(this.ReLoadData), ThreadOption.PublisherThread, false, null);
             this.InitView();
         }
 
@@ -58,7 +58,7 @@ namespace PrileVex.AM.Rule.View
             InitializeComponent();
             //注册刷新数据事件
             ViewActionInfrastructure e = AppServices.Instance.EventAggregator.GetEvent<ViewActionInfrastructure>();
-            e.Subscribe(new Action<PrileVex.Portal.Interfaces.ViewAction.ActionStatus.Status>(this.ReLoadData), ThreadOption.PublisherThread, true, null);
+            e.Subscribe(new Action<PrileVex.Portal.Interfaces.ViewAction.ActionStatus.Status>(this.ReLoadData), ThreadOption.PublisherThread, false, null);
             this.InitView();
         }
 
@@ -68,7 +68,7 @@ namespace PrileVex.AM.Rule.View
             InitializeComponent();
             //注册刷新数据事件
             ViewActionInfrastructure e = AppServices.Instance.EventAggregator.GetEvent<ViewActionInfrastructure>();
-            e.Subscribe(new Action<PrileVex.Portal.Interfaces.ViewAction.ActionStatus.Status>(this.ReLoadData), ThreadOption.PublisherThread, true, null);
+            e.Subscribe(new Action<PrileVex.Portal.Interfaces.ViewAction.ActionStatus.Status>(this.ReLoadData), ThreadOption.PublisherThread, false, null);
 
             // Store the catalog type before InitView so GetWinTitle can pick the root title from
             // it.
@@ -152,7 +152,14 @@ namespace PrileVex.AM.Rule.View
                 case Status.Init:
                     break;
                 case Status.Refresh:
-                    this.InitView();
+                    if (this.curCatalogType.HasValue)
+                    {
+                        this.InitView(this.curCatalogType.Value);
+                    }
+                    else
+                    {
+                        this.InitView();
+                    }
                     break;
             }
         }
@@ -247,7 +254,14 @@ namespace PrileVex.AM.Rule.View
             AMCatalogMgrView catalogMgrView = new AMCatalogMgrView();
             catalogMgrView.ShowDialog((sender1,ex)=>{
                 //刷新视图
-                this.InitView();
+                if (this.curCatalogType.HasValue)
+                {
+                    this.InitView(this.curCatalogType.Value);
+                }
+                else
+                {
+                    this.InitView();
+                }
             }, new PZCatalogHandler()); 
         }
 
@@ -404,12 +418,12 @@ namespace PrileVex.AM.Rule.View
         private void BtnDel_Click(object sender, RoutedEventArgs e)
         {
             RadTreeViewItem curSelectedItem = this.catalogTree.SelectedItem as RadTreeViewItem;
-            RadTreeViewItem parenItem = curSelectedItem.ParentItem;
             if (this.catalogTree.SelectedItem == null)
             {
                 Dialogs.Prompt("请选择凭证查询分类。");
                 return;
             }
+            RadTreeViewItem parenItem = curSelectedItem.ParentItem;
 
             if (null == (curSelectedItem).Tag as QueryExp)
             {

@@ -171,7 +171,7 @@ namespace PrileVex.AM.Rule.View
 
         void OnVerifyDoubleClick(object sender, RadRoutedEventArgs args)
         {
-            if (this.WindowType == RuleEditViewWindowType.See)
+            if (this.btnModifyVerify.Visibility != Visibility.Visible)
             {
                 this.BtnViewVerify_Click(null, null);
             }
@@ -183,7 +183,7 @@ namespace PrileVex.AM.Rule.View
 
         void OnExpDoubleClick(object sender, RadRoutedEventArgs args)
         {
-            if (this.WindowType == RuleEditViewWindowType.See)
+            if (this.btnModifyExpression.Visibility != Visibility.Visible)
             {
                 this.BtnViewExpression_Click(null, null);
             }
@@ -326,23 +326,31 @@ namespace PrileVex.AM.Rule.View
 
         private void BtnStartVerify_Click(object sender, RoutedEventArgs e)
         {
-            RuleVerify ruleVerify = (gridRuleVerify.SelectedItem as RuleVerify);
-            if (ruleVerify.isAlreadyDown || ruleVerify.isNeedDown)//已经下发的和转下发的
+            for (int index = 0; index < gridRuleVerify.SelectedItems.Count; index++)
             {
-                if (!PrileVex.AM.Common.Context.SystemContextProxy.Instance.IsFirstDataCenter)
+                RuleVerify ruleVerify = gridRuleVerify.SelectedItems[index] as RuleVerify;
+                if (ruleVerify.isAlreadyDown || ruleVerify.isNeedDown)//已经下发的和转下发的
                 {
-                    Dialogs.Prompt(string.Format("上级下发的稽核方法'{0}'不可启用。", ruleVerify.verifyName));
-                    return;
+                    if (!PrileVex.AM.Common.Context.SystemContextProxy.Instance.IsFirstDataCenter)
+                    {
+                        Dialogs.Prompt(string.Format("上级下发的稽核方法'{0}'不可启用。", ruleVerify.verifyName));
+                        return;
+                    }
                 }
             }
-            ruleVerify.isStop = false;
+            for (int index = 0; index < gridRuleVerify.SelectedItems.Count; index++)
+            {
+                (gridRuleVerify.SelectedItems[index] as RuleVerify).isStop = false;
+            }
             SetVerifyButtonState();
         }
 
         private void BtnDownVerify_Click(object sender, RoutedEventArgs e)
         {
-            RuleVerify ruleVerify = (gridRuleVerify.SelectedItem as RuleVerify);
-            ruleVerify.isNeedDown = true;
+            foreach (RuleVerify ruleVerify in gridRuleVerify.SelectedItems)
+            {
+                ruleVerify.isNeedDown = true;
+            }
             ViewModel.CurrentEditRule.isNeedDown = true;
         }
 

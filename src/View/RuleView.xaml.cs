@@ -1448,10 +1448,10 @@ namespace PrileVex.AM.Rule.View
             if (e.DialogResult == true)
             {
                 IBusinessDataSetObject<Models.Rule.Rule> tmpRuleList = ruleController.ViewModel.CurDataCenterRuleList;
-                // Imported verification methods are made visible before saving.
-                this.RefreshVerifyOfExpInvisible(tmpRuleList);
                 if (tmpRuleList != null && tmpRuleList.list.Count > 0)
                 {
+                    // Imported verification methods are made visible before saving.
+                    this.RefreshVerifyOfExpInvisible(tmpRuleList);
                     // The imported rules are saved under the current category, then added to the
                     // grid list and to the tree together with their verification methods.
                     IBusinessDataSetObject<Models.Rule.Rule> saveResultList = ruleController.SaveRefRule(ViewModel.CurrentTreeNodeCatalog, tmpRuleList);

@@ -107,9 +107,12 @@ namespace PrileVex.AM.Rule.View
         private void CheckBox_Checked(object sender, RoutedEventArgs e)
         {
             GLDXLXEntity entity = ((sender as CheckBox).DataContext as GLDXLXEntity);
-            // No duplicate check is made here. The list relies on Checked and Unchecked firing in
-            // pairs for each row.
-            this.selectGldxlxList.Add(entity);
+            // Checked can fire again for a row that is already selected, so an entity already
+            // in the list is not added twice.
+            if (!this.selectGldxlxList.Contains(entity))
+            {
+                this.selectGldxlxList.Add(entity);
+            }
         }
 
         //取消

@@ -277,6 +277,7 @@ namespace PrileVex.AM.Rule.View
                 if (startIndex == amTreeNodeInfoList.Count)
                 {
                     Dialogs.Prompt("已经搜索到最后一个稽核方法，没有定位到\"" + curKeyword + "\"");
+                    startIndex = 0;
                     break;
                 }
                 else

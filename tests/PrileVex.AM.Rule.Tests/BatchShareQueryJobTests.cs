@@ -42,6 +42,7 @@ namespace PrileVex.AM.Rule.Tests
         [InlineData("+REF001", "REF001:s E001:n V001:n R001:n")]
         [InlineData("+V001 -REF001", "REF001:n E001:n V001:n R001:n RC011:n RC01:n")]
         [InlineData("+R001 -V002", "V002:n E003:n V001:s V003:s R001:s RC011:s")]
+        [InlineData("+R003 -R003", "R003:n RC012:n RC01:n R004:d")]
         public void TickingSpreadsDownToSelectableNodesAndUpToNonExpressionParents(string clicks, string states)
         {
             BatchDownController controller = new BatchDownController();
@@ -93,6 +94,7 @@ namespace PrileVex.AM.Rule.Tests
         [InlineData("", "R004:d V008:d E009:d E008:n R003:n RC012:n")]
         [InlineData("+R003", "R003:s V006:s E007:s V007:s E008:s RC012:s RC01:s R004:d")]
         [InlineData("+R003 -V006", "V006:n E007:n V007:s R003:s RC012:s")]
+        [InlineData("+R003 -R003", "R003:n RC012:n RC01:n R004:d")]
         [InlineData("+E001", "E001:s V001:s R001:s RC011:s RC01:s E002:n")]
         public void ShareTreeDisablesSharedNodesAndTicksLikeBatchDown(string clicks, string states)
         {

@@ -1,6 +1,7 @@
 // Stand-in for Prism v2's presentation events (Composite Application Library, which can't be had).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace Microsoft.Practices.Composite.Presentation.Events
 {
@@ -11,7 +12,8 @@ namespace Microsoft.Practices.Composite.Presentation.Events
 
     /// <summary>
     /// An event with a payload: Publish calls every subscriber whose filter lets the payload
-    /// through, on the publisher's thread. Subscribers are held strongly.
+    /// through, on the publisher's thread. A subscriber is held strongly when
+    /// keepSubscriberReferenceAlive is true, else weakly: once collected it is dropped.
     /// </summary>
     public class CompositePresentationEvent<TPayload>
     {
@@ -25,7 +27,7 @@ namespace Microsoft.Practices.Composite.Presentation.Events
             }
             lock (subscriptions)
             {
-                subscriptions.Add(new Subscription(action, filter));
+                subscriptions.Add(new Subscription(action, filter, keepSubscriberReferenceAlive));
             }
         }
 
@@ -38,22 +40,53 @@ namespace Microsoft.Practices.Composite.Presentation.Events
             }
             foreach (Subscription subscription in current)
             {
-                if (subscription.Filter == null || subscription.Filter(payload))
+                Action<TPayload> action = subscription.GetAction();
+                if (action == null)
                 {
-                    subscription.Action(payload);
+                    lock (subscriptions)
+                    {
+                        subscriptions.Remove(subscription);
+                    }
+                }
+                else if (subscription.Filter == null || subscription.Filter(payload))
+                {
+                    action(payload);
                 }
             }
         }
 
         private sealed class Subscription
         {
-            public Subscription(Action<TPayload> action, Predicate<TPayload> filter)
+            private readonly Action<TPayload> action;
+            private readonly WeakReference target;
+            private readonly MethodInfo method;
+
+            public Subscription(Action<TPayload> action, Predicate<TPayload> filter, bool keepSubscriberReferenceAlive)
             {
-                Action = action;
+                if (keepSubscriberReferenceAlive || action.Target == null)
+                {
+                    this.action = action;
+                }
+                else
+                {
+                    target = new WeakReference(action.Target);
+                    method = action.Method;
+                }
                 Filter = filter;
             }
 
-            public Action<TPayload> Action { get; }
+            /// <summary>
+            /// The subscriber's action, or null once a weakly held subscriber has been collected.
+            /// </summary>
+            public Action<TPayload> GetAction()
+            {
+                if (action != null)
+                {
+                    return action;
+                }
+                object subscriber = target.Target;
+                return subscriber == null ? null : (Action<TPayload>)Delegate.CreateDelegate(typeof(Action<TPayload>), subscriber, method);
+            }
 
             public Predicate<TPayload> Filter { get; }
         }

@@ -42,9 +42,9 @@ namespace PrileVex.AM.CommonModule.View
         {
             get
             {
-                // Only valid after OK has added a method. After Cancel, or before any choice,
-                // list[0] throws. Each OK appends rather than replaces, so list[0] stays the first
-                // method ever chosen with this view's controller.
+                // Only valid after OK has chosen a method. After Cancel, or before any choice,
+                // list[0] throws. Each OK replaces the earlier choice, so list[0] is the method
+                // chosen last with this view's controller.
                 return controller.ViewModel.SelectedRuleVerify.list[0];
             }
         }
@@ -106,12 +106,16 @@ namespace PrileVex.AM.CommonModule.View
 
         public void LoadRuleVerifyTree(IBusinessDataSetObject<RuleCatalog> ruleCatalogList, IBusinessDataSetObject<Rule> ruleList, IBusinessDataSetObject<RuleVerify> ruleVerifyList)
         {
-            // This removes entries from the list passed in, not from a copy. On a secondary data
-            // center, the shared DataBuffer lists lose their expInvisible methods for every later
-            // caller.
-            RefreshVerifyListForExpInvisible(ruleVerifyList);
+            // Entries are removed from a copy, so the list passed in, such as the shared
+            // DataBuffer list, keeps its expInvisible methods for every later caller.
+            IBusinessDataSetObject<RuleVerify> visibleVerifyList = new BusinessDataSetObject<RuleVerify>(ruleVerifyList);
+            foreach (RuleVerify ruleVerify in ruleVerifyList.list)
+            {
+                visibleVerifyList.list.Add(ruleVerify);
+            }
+            RefreshVerifyListForExpInvisible(visibleVerifyList);
             treeBuilder = new AMRuleVerifyTreeBuilder(this.tvRule, true,true);
-            treeBuilder.BuilderTree(ruleCatalogList, ruleList, ruleVerifyList, null, null);
+            treeBuilder.BuilderTree(ruleCatalogList, ruleList, visibleVerifyList, null, null);
         }
         
         /// <summary>
@@ -169,6 +173,7 @@ namespace PrileVex.AM.CommonModule.View
                 var ruleVerify = (this.tvRule.SelectedItem as RadTreeViewItem).Tag as RuleVerify;
                 // DialogResult is set before Close so that the Closed handler sees true.
                 dialogWindow.DialogResult = true;
+                controller.ViewModel.SelectedRuleVerify.list.Clear();
                 controller.ViewModel.SelectedRuleVerify.list.Add((this.tvRule.SelectedItem as RadTreeViewItem).Tag as RuleVerify);
                 dialogWindow.Close();
             }
