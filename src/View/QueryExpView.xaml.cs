@@ -262,7 +262,7 @@ namespace PrileVex.AM.Rule.View
                 {
                     this.InitView();
                 }
-            }, new PZCatalogHandler()); 
+            }, this.curCatalogType == CatalogType.QueryExpSubject ? (ICatalogHandler)new KMHZCatalogHandler() : new PZCatalogHandler()); 
         }
 
         /// <summary>
