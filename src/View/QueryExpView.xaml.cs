@@ -254,14 +254,7 @@ namespace PrileVex.AM.Rule.View
             AMCatalogMgrView catalogMgrView = new AMCatalogMgrView();
             catalogMgrView.ShowDialog((sender1,ex)=>{
                 //刷新视图
-                if (this.curCatalogType.HasValue)
-                {
-                    this.InitView(this.curCatalogType.Value);
-                }
-                else
-                {
-                    this.InitView();
-                }
+                this.ReLoadData(Status.Refresh);
             }, this.curCatalogType == CatalogType.QueryExpSubject ? (ICatalogHandler)new KMHZCatalogHandler() : new PZCatalogHandler()); 
         }
 
